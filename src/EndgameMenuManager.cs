@@ -26,7 +26,7 @@ public class EndgameMenuManager : MonoBehaviour {
 	{
 		int iMaxStars = GetStarsCountFromScore ();
 
-		if(iMaxStars == 0 & Global.iScore <= Global.iCurrentTopScore)
+		if(iMaxStars == 0 & Global.iScore <= Global.iFBHighScore)
 		{
             if (Global.bSoundActive)
                 NoStarsEarnedSound.Play();
@@ -42,7 +42,7 @@ public class EndgameMenuManager : MonoBehaviour {
 			yield return new WaitForSecondsRealtime (0.45f);
 		}
 
-		if (Global.iScore > Global.iCurrentTopScore)
+		if (Global.iScore > Global.iFBHighScore)
 			if (Global.bSoundActive)
 			{
 				Wreath.GetComponentInChildren<Animator>().enabled = true;
@@ -89,7 +89,7 @@ public class EndgameMenuManager : MonoBehaviour {
 		Fade.SetActive (true);
         if (Global.bSoundActive)
             SlideSound.Play ();
-		print (Global.iScore + ":" + Global.iCurrentTopScore);
+		print (Global.iScore + ":" + Global.iFBHighScore);
 		EndscreenRays.GetComponent<Animator> ().enabled = true;
 		currentScore.text = _GM.instance.distance.text;
 

@@ -87,6 +87,11 @@ public class FBMan : MonoBehaviour
         _GM.instance.OnLogout();
     }
 
+    public void LogScoreEvent(string eventName)
+    {
+        FB.LogAppEvent(eventName, Global.iScore);
+    }
+
     public void InviteNewFriend()
     {
         FB.Mobile.AppInvite(

@@ -56,6 +56,21 @@ public class _GM : MonoBehaviour {
 	Vector3 defaultRecordSignPos = new Vector3(-46f, 38, 2f);
 	Vector3 recordSignCurrentPos, mileSignCurrentPos;
 	public AudioSource bagDropSound, gameLostSound;
+	public IAPManager Purchases;
+	public GameObject AdsButton;
+	public bool bIsEndgameMenuReady;
+
+	public void OnStoreReady () {
+		if(Purchases.ReceiptExistFor(IAPManager.NO_ADS_ID)) disableADS();
+	}
+	public void disableADS () {
+		controls.GetComponent<Controls>().GetRevives.gameObject.SetActive(false);
+		AdsButton.SetActive(false);
+	}
+	public static void PushHighscore () {
+		PlayerPrefs.SetInt("HighScore", Global.iHighScore);
+		PlayerPrefs.Save();
+	}
 
 	void OnGameLost () {
 	

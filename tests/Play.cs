@@ -1,0 +1,35 @@
+// Runs the host example as a player would: a new process in a save folder, fed typed commands.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+
+public static class Play
+{
+    public static string NewSaveDir() => Directory.CreateTempSubdirectory("game-").FullName;
+
+    /// <summary>Starts the game in saveDir, types the commands and gives what it printed.</summary>
+    public static string RunIn(string saveDir, params string[] commands)
+    {
+        var dll = Path.Combine(AppContext.BaseDirectory, "Example.dll");
+        var input = Path.Combine(saveDir, "commands.txt");
+        File.WriteAllLines(input, commands);
+        var info = new ProcessStartInfo("/bin/sh")
+        {
+            ArgumentList = { "-c", $"dotnet \"{dll}\" \"{saveDir}\" < \"{input}\"" },
+            RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+        };
+        using var p = Process.Start(info);
+        var err = p.StandardError.ReadToEndAsync();
+        var output = p.StandardOutput.ReadToEndAsync();
+        if (!p.WaitForExit(120_000)) { p.Kill(); throw new TimeoutException(string.Join("; ", commands)); }
+        return output.Result + err.Result;
+    }
+
+    public static string Run(params string[] commands) => RunIn(NewSaveDir(), commands);
+
+    /// <summary>The value after "key: " in the last show block of the output.</summary>
+    public static string Last(string output, string key) =>
+        output.Split('\n').Where(l => l.StartsWith(key + ": ")).Select(l => l.Substring(key.Length + 2).Trim()).LastOrDefault();
+}
