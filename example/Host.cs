@@ -12,6 +12,8 @@ using UnityEngine.UI;
 public static class Host
 {
     static string shownLog = "";
+    static int shownVibrations;
+    static bool running;
 
     public static void Start(string saveDir) => Engine.Start(saveDir, Scene.Build);
 
@@ -22,6 +24,12 @@ public static class Host
         if (words.Length == 0) return "";
         var arg = words.Length > 1 ? words[1] : "";
         var rest = words.Length > 2 ? string.Join(" ", words.Skip(2)) : "";
+        // Device, network and sign-in settings typed first hold before the first frame.
+        if (!running && !new[] { "net", "device", "signin", "gamepad" }.Contains(words[0]))
+        {
+            running = true;
+            Engine.Frame();
+        }
         switch (words[0])
         {
             case "wait": Engine.Run(float.Parse(arg)); break;
@@ -79,6 +87,8 @@ public static class Host
         var added = log.StartsWith(shownLog) ? log.Substring(shownLog.Length) : log;
         shownLog = log;
         foreach (var l in added.Split('\n', StringSplitOptions.RemoveEmptyEntries)) s.AppendLine("log: " + l);
+        foreach (var v in Engine.Vibrations.Skip(shownVibrations)) s.AppendLine("vibrated: " + string.Join(",", v));
+        shownVibrations = Engine.Vibrations.Count;
         foreach (var l in Engine.Labels) s.AppendLine("gui: " + l);
         return s.ToString();
     }

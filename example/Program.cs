@@ -15,6 +15,6 @@ while (!Engine.Quitting && (line = Console.ReadLine()) != null)
     Console.WriteLine("> " + line);
     Console.Write(Host.Command(line));
 }
-if (!Engine.Quitting) Application.Quit();
+PlayerPrefs.Save();
 Console.WriteLine("quit");
 return 0;

@@ -33,3 +33,24 @@ public static class Play
     public static string Last(string output, string key) =>
         output.Split('\n').Where(l => l.StartsWith(key + ": ")).Select(l => l.Substring(key.Length + 2).Trim()).LastOrDefault();
 }
+
+public static class Saved
+{
+    /// <summary>A save folder of a player who has launched before and finished the tutorial.</summary>
+    public static string Returning(params string[] prefs)
+    {
+        var dir = Play.NewSaveDir();
+        File.WriteAllLines(Path.Combine(dir, "PlayerPrefs.txt"), new[] { "NotAFirstLaunch\t1", "TutorialDone\tTrue" }.Concat(prefs));
+        return dir;
+    }
+
+    public static string Prefs(string dir) => File.ReadAllText(Path.Combine(dir, "PlayerPrefs.txt"));
+
+    /// <summary>The number after "name=" (or the x of "name=(x, y)") in the last place it is printed.</summary>
+    public static float Number(string output, string name)
+    {
+        var at = output.LastIndexOf(" " + name + "=");
+        var text = new string(output.Substring(at + name.Length + 2).TrimStart('(').TakeWhile(c => char.IsDigit(c) || c == '-' || c == '.').ToArray());
+        return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+    }
+}

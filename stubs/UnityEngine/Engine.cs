@@ -114,8 +114,8 @@ namespace UnityEngine
             if (reload) LoadScene();
         }
 
-        /// <summary>Runs an answer that a device, a server or a dialog gives, on a later frame.</summary>
-        public static void Later(Action act, int frames = 1) => later.Add((act, Time.frameCount + frames));
+        /// <summary>Runs an answer that a server, a store or a dialog gives, a fifth of a second later.</summary>
+        public static void Later(Action act, int frames = 12) => later.Add((act, Time.frameCount + frames));
 
         /// <summary>The host's pause and resume: OnApplicationPause to every script.</summary>
         public static void Pause(bool paused) => Each(mb => Send(mb, "OnApplicationPause", paused));
@@ -398,12 +398,8 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; }
         public static int targetFrameRate;
         public static NetworkReachability internetReachability => Engine.Internet ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
-        /// <summary>Ends the host's loop; PlayerPrefs are written as the app closes.</summary>
-        public static void Quit()
-        {
-            PlayerPrefs.Save();
-            Engine.Quitting = true;
-        }
+        /// <summary>Ends the host's loop after this frame; PlayerPrefs are written as the app closes.</summary>
+        public static void Quit() => Engine.Quitting = true;
         /// <summary>Rendering is not rebuilt: the capture is a blank screen-sized picture.</summary>
         public static void CaptureScreenshot(string filename) => File.WriteAllBytes(filename, new Texture2D(Screen.width, Screen.height).EncodeToPNG());
     }
