@@ -117,5 +117,5 @@ public static class Host
         v is IDictionary d ? "{" + string.Join(", ", d.Keys.Cast<object>().Select(k => k + ": " + Format(d[k]))) + "}" :
         v is IEnumerable e ? "[" + string.Join(", ", e.Cast<object>().Take(12).Select(Format)) + "]" :
         v is UnityEngine.Object o && !(o is null) ? (!o ? "destroyed" : o is Component || o is GameObject ? o.name : o.ToString()) :
-        v is Mesh m ? Format(m.colors32) : v?.ToString() ?? "null";
+        v?.ToString() ?? "null";
 }

@@ -54,6 +54,7 @@ namespace UnityEngine
         public Vector3[] vertices = new Vector3[0];
         Color32[] colors = new Color32[0];
         public Color32[] colors32 { get => (Color32[])colors.Clone(); set => colors = (Color32[])value.Clone(); }
+        public override string ToString() => "colors32=[" + string.Join(", ", colors) + "]";
         internal Mesh Copy() => new Mesh { vertices = (Vector3[])vertices.Clone(), colors = colors, name = name };
     }
 
