@@ -12,10 +12,15 @@ using UnityEngine.UI;
 public static class Host
 {
     static string shownLog = "";
-    static int shownVibrations;
+    static int shownVibrations, shownEvents;
     static bool running;
 
-    public static void Start(string saveDir) => Engine.Start(saveDir, Scene.Build);
+    public static void Start(string saveDir)
+    {
+        running = false;
+        shownLog = "";
+        Engine.Start(saveDir, Scene.Build);
+    }
 
     /// <summary>Runs one command and gives what it prints.</summary>
     public static string Command(string line)
@@ -89,6 +94,8 @@ public static class Host
         foreach (var l in added.Split('\n', StringSplitOptions.RemoveEmptyEntries)) s.AppendLine("log: " + l);
         foreach (var v in Engine.Vibrations.Skip(shownVibrations)) s.AppendLine("vibrated: " + string.Join(",", v));
         shownVibrations = Engine.Vibrations.Count;
+        foreach (var e in GraphServer.AppEvents.Skip(shownEvents)) s.AppendLine("app event: " + e);
+        shownEvents = GraphServer.AppEvents.Count;
         foreach (var l in Engine.Labels) s.AppendLine("gui: " + l);
         return s.ToString();
     }

@@ -116,9 +116,8 @@ public static class Scene
         var userpicManager = Make("FBUserpicManager", null, -60, 50, typeof(FBUserpicManager));
 
         // Every other script reaches the game manager through _GM.instance, set in its Awake.
-        var gmGO = Make("_GM", null, 0, 0, typeof(_GM), typeof(IAPManager));
-        var gm = Get<_GM>(gmGO);
-        gm.Purchases = Get<IAPManager>(gmGO);
+        var gm = Get<_GM>(Make("_GM", null, 0, 0, typeof(_GM)));
+        gm.Purchases = Get<IAPManager>(Make("IAPManager", null, 0, 0, typeof(IAPManager)));
         gm.fSecondsToCount = 3.49f;
         gm.v2DonkeySpeedAfterStart = new Vector2(5, 0);
         gm.v2CurrentWindForce = new Vector2(-0.3f, 0);

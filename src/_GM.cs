@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 using Facebook.Unity;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -273,6 +274,8 @@ public class _GM : MonoBehaviour {
 			QualitySettings.antiAliasing = Global.lod > 0 ? 1 << Global.lod : 0;
 		}
 
+		// After a restart the store is already initialised, so the owned products are checked here.
+		if(Purchases.IsInitialized()) OnStoreReady();
 		var dialogueAnim = DisclaimerDialogue.GetComponent<Animator>();
 		if(dialogueAnim == null) print("Animator component if NULL");
 		else
@@ -315,8 +318,7 @@ public class _GM : MonoBehaviour {
 	public void UpdateBestScore () {
 		if(FB.IsLoggedIn) {
 			instance.LogText.text += "Facebook BEST score... ";
-			// Requires the logged-in user's id to be present in ScoreCache.
-			tmpFBscore = Global.ScoreCache[Global.sFBCurrentlyLoggedID];
+			tmpFBscore = Global.ScoreCache.GetValueOrDefault(Global.sFBCurrentlyLoggedID);
 			best.text = tmpFBscore.ToString();
 			RateScoreStars(tmpFBscore);
 			TopLeaderStars.SetActive(Global.sFBCurrentlyLoggedID == Global.sFBLeaderID);
@@ -338,7 +340,7 @@ public class _GM : MonoBehaviour {
 		recordSignCurrentPos = defaultRecordSignPos;
 		RecordSign.transform.position = recordSignCurrentPos;
 		if(FB.IsLoggedIn) {
-			score = Global.ScoreCache[Global.sFBCurrentlyLoggedID];
+			score = Global.ScoreCache.GetValueOrDefault(Global.sFBCurrentlyLoggedID);
 			isEnabled = Global.sFBCurrentlyLoggedID != Global.sFBLeaderID & score > 0;
 		}
 		else {
@@ -448,7 +450,7 @@ public class _GM : MonoBehaviour {
 			if(Global.bInternet) {
 				// The online score is saved only when this run beats the cached one. Without
 				// internet the score falls back to local storage.
-				if(Global.iScore > Global.ScoreCache[Global.sFBCurrentlyLoggedID]) {
+				if(Global.iScore > Global.ScoreCache.GetValueOrDefault(Global.sFBCurrentlyLoggedID)) {
 					Leaderboard.SaveScore();
 				}
 			}
