@@ -83,13 +83,13 @@ public static class Scene
         var bag = Make("bag", null, 0, 0, typeof(Rigidbody2D));
         bag.tag = "BagForcePoint";
         Get<Rigidbody2D>(bag).drag = 0.5f;
-        Box(bag, 4.5f, 3.6f);
+        Box(bag, 4.5f, 3.4f);
         bag.AddComponent<WindAffector>();
         var bagVisual = Make("bagVisual", bag.transform, 0, 0, typeof(SkinnedMeshRenderer));
         bagVisual.tag = "BagVisual";
         Get<SkinnedMeshRenderer>(bagVisual).sharedMaterial = Mat();
-        var bagTop = Make("bagTop", bag.transform, 0, 1.8f);
-        Make("bagTopPoint", bagTop.transform, 0, 1.8f);
+        var bagTop = Make("bagTop", bag.transform, 0, 1.7f);
+        Make("bagTopPoint", bagTop.transform, 0, 1.7f);
         Engine.MakePrefab(bag);
 
         var tapEffect = Engine.MakePrefab(Make("tapEffect", null, 0, 0, typeof(ParticleSystem)));
@@ -142,15 +142,15 @@ public static class Scene
         gm.tapParticles = Make("tapParticles", gm.FXcanvas.transform, 0, 0, typeof(ParticleSystem));
         gm.ui_cursor = Make("ui_cursor", ui, 0, 0);
 
-        // The world: ground tiles on layer 8 from x = 0, their tops at y = 30.
-        var groundSpawner = Make("GroundSpawner", null, 0, 20, typeof(GroundSpawner));
+        // The world: ground tiles on layer 8 from x = 0, their tops at y = 19.
+        var groundSpawner = Make("GroundSpawner", null, 0, 9, typeof(GroundSpawner));
         var gs = gm.groundSpawner = Get<GroundSpawner>(groundSpawner);
         gs.startGround = Ground("startGround");
         gs.easyGround = new[] { Ground("easyGround") };
         gs.mediumGround = new[] { Ground("mediumGround") };
 
         // The donkey walks 4 above the ground, pulling the cart that holds the pile.
-        var donkey = Make("DonkeyAnimated", null, -30, 34, typeof(Rigidbody2D));
+        var donkey = Make("DonkeyAnimated", null, -30, 23, typeof(Rigidbody2D));
         Get<Rigidbody2D>(donkey).gravityScale = 0;
         Box(donkey, 8, 6, false, typeof(PolygonCollider2D));
         var walk = gm.Donkey = donkey.AddComponent<AddForceScript>();
@@ -158,15 +158,15 @@ public static class Scene
         walk.distanceRatio = 0.5f;
         donkey.AddComponent<BagCollisionControl>();
         gm.DonkeyAnimator = donkey.AddComponent<Animator>();
-        var cart = Box(Art(Make("Cart", donkey.transform, -43, 35)), 10, 2);
+        var cart = Box(Art(Make("Cart", donkey.transform, -43, 24)), 10, 2);
         gm.CartRef = cart.transform;
-        var spawn = Make("BagSpawn", cart.transform, -40.3f, 36, typeof(BagSpawn));
+        var spawn = Make("BagSpawn", cart.transform, -40.3f, 25, typeof(BagSpawn));
         gm.bagSpawn = Get<BagSpawn>(spawn);
         gm.bagSpawn.bag = bag;
-        var rope = Make("DrawLine", cart.transform, -38, 35, typeof(LineRenderer), typeof(DrawLine));
+        var rope = Make("DrawLine", cart.transform, -38, 24, typeof(LineRenderer), typeof(DrawLine));
         Get<DrawLine>(rope).AttachPos = donkey.transform;
         Get<DrawLine>(rope).verticalOffset = 0.5f;
-        var obstacles = Get<ObstacleSpawner>(Make("ObstacleSpawner", donkey.transform, 90, 45, typeof(ObstacleSpawner)));
+        var obstacles = Get<ObstacleSpawner>(Make("ObstacleSpawner", donkey.transform, 90, 34, typeof(ObstacleSpawner)));
         obstacles.easyDistance = 60;
         obstacles.obstacles = new[] { obstacle };
         var ghost = Make("GhostBag", null, -20, 60, typeof(GhostBagDissolve));
@@ -183,12 +183,12 @@ public static class Scene
         Box(Make("BGTrigger", cam.transform, -210, 45), 2, 200, true).tag = "BGTag";
         Box(Make("Killzone", cam.transform, -310, 45, typeof(Killzone)), 2, 200, true);
 
-        var clouds = Box(Make("CloudSpawner", null, 100, 80), 10, 20, true).AddComponent<CloudSpawner>();
+        var clouds = gm.cloudSpawn = Box(Make("CloudSpawner", null, 100, 80), 10, 20, true).AddComponent<CloudSpawner>();
         clouds.cloudPrefab = cloud;
         clouds.spawnDistance = 300;
         clouds.scaleVariation = 0.5f;
         clouds.count = 4;
-        for (int i = 0; i < 3; i++) Box(Art(Make("Background" + (i + 1), null, 140 * i, 60, typeof(BG_Pusher))), 140, 60, true);
+        for (int i = 0; i < 3; i++) Box(Art(Make("Background" + (i + 1), null, 140 * i, 49, typeof(BG_Pusher))), 140, 60, true);
         Art(Make("ParallaxShift", null, 40, 70, typeof(ParallaxShift))).GetComponent<ParallaxShift>().parallaxRatio = 0.9;
         Art(Make("Mover", null, 60, 90, typeof(Mover)));
 
@@ -280,9 +280,9 @@ public static class Scene
             var hint = Box(Make("TutorialStep" + i, ui, 0, 50), 20, 10);
             var react = hint.AddComponent<TutorialReact>();
             react.step = i;
-            react.TouchVersion = Make("TouchVersion", hint.transform, 0, 50);
-            react.TV_Version = Make("TV_Version", hint.transform, 0, 50);
-            react.Gamepad_Version = Make("Gamepad_Version", hint.transform, 0, 50);
+            react.TouchVersion = Make("TouchVersion" + i, hint.transform, 0, 50);
+            react.TV_Version = Make("TV_Version" + i, hint.transform, 0, 50);
+            react.Gamepad_Version = Make("Gamepad_Version" + i, hint.transform, 0, 50);
             tutorial.step[i] = hint;
         }
         Make("TutorialHelperStart", null, 0, 0, typeof(TutorialHelperStart));

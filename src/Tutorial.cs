@@ -89,7 +89,7 @@ public class Tutorial : MonoBehaviour {
 			// PauseTutorial set it back to 1/60.
 			Time.fixedDeltaTime = 0.01f;
 			// Saved so ForceStopTutorial and PauseTutorial can put the speed back.
-			_GM.instance.fStoredTimeScale = Time.timeScale;;
+			_GM.instance.fStoredTimeScale = _GM.instance.fTimeSpeed;
 			while (Time.timeScale-desiredTimeScale > .01f) {
 				// Uses unscaled delta, so the slowdown keeps its pace as time slows. At 60 fps
 				// with animationSpeed 5, each frame closes about 8% of the remaining gap.

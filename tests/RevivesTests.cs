@@ -15,7 +15,7 @@ public class RevivesTests
         Assert.Equal(new[] { "revives: 1", "revives: 0", "revives: 0" }, output.Split('\n').Where(l => l.StartsWith("revives:")));
         Assert.Equal(new[] { "state: menu", "state: reviving", "state: playing" }, output.Split('\n').Where(l => l.StartsWith("state:")));
         Assert.Contains("gravityScale=-51", output);
-        Assert.Contains(", 70.2, 0.1) tag BagForcePoint", output.Split("> wait 3")[1]);
+        Assert.Contains(", 57.3, 0.1) tag BagForcePoint", output.Split("> wait 3")[1]);
         Assert.Contains("Revives\t0", Saved.Prefs(dir));
     }
 

@@ -44,7 +44,7 @@ public class SocialTests
         Assert.Contains("iD=\"1001\"", output.Split("UserpicInstance(Clone)1:").Last());
         Assert.Contains("RecordCup: active at (146.0, 31.0, 2.0)", output);
         Assert.Equal("36", Play.Last(output, "best"));
-        Assert.Contains("RecordSign: active at (26.0, 30.0, 2.0)", output);
+        Assert.Contains("RecordSign: active at (26.0, 19.0, 2.0)", output);
         Assert.Contains("Stars_1: active", output);
     }
 
