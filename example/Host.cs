@@ -29,6 +29,7 @@ public static class Host
         if (words.Length == 0) return "";
         var arg = words.Length > 1 ? words[1] : "";
         var rest = words.Length > 2 ? string.Join(" ", words.Skip(2)) : "";
+        var whole = string.Join(" ", words.Skip(1));
         // Device, network and sign-in settings typed first hold before the first frame.
         if (!running && !new[] { "net", "device", "signin", "gamepad" }.Contains(words[0]))
         {
@@ -40,15 +41,15 @@ public static class Host
             case "wait": Engine.Run(float.Parse(arg)); break;
             case "tap": Input.Touch(new Vector3(float.Parse(arg), Screen.height / 2f, 0)); Engine.Frame(); break;
             case "click":
-                var target = Engine.Find(arg);
-                if (target == null) return "no object " + arg + "\n";
-                Input.Touch(Camera.main.WorldToScreenPoint(target.transform.position), target);
+                var target = Engine.Find(whole);
+                if (target == null) return "no object " + whole + "\n";
+                Input.Touch(new Vector3(Screen.width / 2f, Screen.height / 2f, 0), target);
                 Engine.Frame();
                 break;
             case "key": Input.PressKey(Enum.Parse<KeyCode>(arg)); Engine.Frame(); break;
             case "button": Input.PressButton(arg); Engine.Frame(); break;
-            case "axis": Input.SetAxis(arg, float.Parse(rest)); Engine.Frame(); break;
-            case "tilt": Input.SetTilt(float.Parse(arg)); Engine.Frame(); break;
+            case "axis": Input.SetAxis(arg, float.Parse(rest)); break;
+            case "tilt": Input.SetTilt(float.Parse(arg)); break;
             case "gamepad": Input.SetJoysticks(arg == "none" ? new string[0] : new[] { arg + (rest == "" ? "" : " " + rest) }); break;
             case "net": Engine.Internet = arg == "on"; break;
             case "pause": Engine.Pause(true); break;
@@ -72,7 +73,7 @@ public static class Host
                 receiver.SendMessage(rest);
                 break;
             case "show": return Show();
-            case "inspect": return Inspect(arg);
+            case "inspect": return Inspect(whole);
             default: return "unknown command " + words[0] + "\n";
         }
         return "";
@@ -88,6 +89,7 @@ public static class Host
         s.AppendLine("revives: " + Global.iReviveCount);
         var state = gm.bGameLost ? "lost" : gm.bIsReviving ? "reviving" : gm.bIsCounting ? "counting" : gm.bIsInGame ? "playing" : "menu";
         s.AppendLine("state: " + state + (gm.optionsMenu.bActive ? "; options open" : ""));
+        s.AppendLine("quality: lod " + Global.lod + ", antialiasing " + QualitySettings.antiAliasing + ", sleep timeout " + Screen.sleepTimeout);
         var log = gm.LogText.text;
         var added = log.StartsWith(shownLog) ? log.Substring(shownLog.Length) : log;
         shownLog = log;

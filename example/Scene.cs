@@ -10,6 +10,8 @@ using UnityEngine.UI;
 public static class Scene
 {
     static readonly Shader Plain = new Shader("Plain"), Picture = new Shader("Userpic"), NoPicture = new Shader("Silhouette");
+    /// <summary>The menus and buttons stand this far below the world, out of reach of its triggers.</summary>
+    const float UI = -1000;
     static readonly Color32 Grey = new Color32(128, 128, 128, 255), Dim = new Color32(60, 60, 60, 255);
 
     static GameObject Make(string name, Transform parent, float x, float y, params Type[] types)
@@ -113,7 +115,7 @@ public static class Scene
         Engine.MakePrefab(userpic);
 
         // The leaderboard slots are made (in its Start) before the game manager's Start reads them.
-        var userpicManager = Make("FBUserpicManager", null, -60, 50, typeof(FBUserpicManager));
+        var userpicManager = Make("FBUserpicManager", null, -60, UI + 50, typeof(FBUserpicManager));
 
         // Every other script reaches the game manager through _GM.instance, set in its Awake.
         var gm = Get<_GM>(Make("_GM", null, 0, 0, typeof(_GM)));
@@ -181,9 +183,9 @@ public static class Scene
         Get<FollowCamScript>(cam).ObjectToFollow = donkey.transform;
         gm.ParallaxRef = cam.transform;
         Box(Make("BGTrigger", cam.transform, -210, 45), 2, 200, true).tag = "BGTag";
-        Box(Make("Killzone", cam.transform, -310, 45, typeof(Killzone)), 2, 200, true);
+        Box(Make("Killzone", cam.transform, -225, 45, typeof(Killzone)), 2, 200, true);
 
-        var clouds = gm.cloudSpawn = Box(Make("CloudSpawner", null, 100, 80), 10, 20, true).AddComponent<CloudSpawner>();
+        var clouds = gm.cloudSpawn = Box(Make("CloudSpawner", cam.transform, 100, 80), 10, 20, true).AddComponent<CloudSpawner>();
         clouds.cloudPrefab = cloud;
         clouds.spawnDistance = 300;
         clouds.scaleVariation = 0.5f;
@@ -202,8 +204,8 @@ public static class Scene
         // Options menu and its buttons.
         var menuGO = Art(Make("OptionsMenu", ui, 0, 60, typeof(AudioSource), typeof(OptionsMenu)));
         var menu = gm.optionsMenu = Get<OptionsMenu>(menuGO);
-        menu.posOn = 40;
-        menu.posOff = 60;
+        menu.posOn = UI + 40;
+        menu.posOff = UI + 60;
         var panel = menuGO.transform;
         var optionsButton = Button("OptionsButton", ui, 50, 70, typeof(OptionsButton));
         Get<OptionsButton>(optionsButton).PassiveColor = Dim;
@@ -222,13 +224,13 @@ public static class Scene
         fbLogout.AddComponent<FBLogoutButton>();
         var friend = Button("AddFriendButton", panel, 5, 60, typeof(AddFriendButton));
         var board = Button("LeaderboardButton", panel, 10, 60, typeof(LeaderboardButton));
-        var credits = Art(Make("credits_scroller", null, 0, -40, typeof(credits_scroller)));
+        var credits = Art(Make("credits_scroller", null, 0, UI - 40, typeof(credits_scroller)));
         var creditsButton = Button("CreditsButton", panel, 15, 60, typeof(CreditsButton));
         Get<CreditsButton>(creditsButton).cs = Get<credits_scroller>(credits);
         var qr = Button("qr_code_button", panel, 20, 60, typeof(qr_code_button));
         var qrb = Get<qr_code_button>(qr);
-        qrb.Fade = Art(Make("QRFade", null, 0, 45));
-        qrb.QR = Art(Make("QR", null, 0, 45));
+        qrb.Fade = Art(Make("QRFade", ui, 0, 45));
+        qrb.QR = Art(Make("QR", ui, 0, 45));
         qrb.uiPanel = (RectTransform)new GameObject("UIPanel", typeof(RectTransform)).transform;
         Box(Art(Make("QR_code_hide", qrb.QR.transform, 0, 45, typeof(QR_code_hide))), 20, 20).GetComponent<QR_code_hide>().qr = qrb;
         qrb.Fade.SetActive(false);
@@ -327,6 +329,7 @@ public static class Scene
         var fade = Make("FX_FadeInOut", gm.FXcanvas.transform, 0, 0, typeof(Image));
         Get<Image>(fade).color = new Color(0, 0, 0, 1);
         fade.AddComponent<FX_FadeInOut>();
+        gm.canvas.transform.position = new Vector3(0, UI, 0);
     }
 
     /// <summary>The social network SDK's example pay menu, which is no part of the game's scene.</summary>

@@ -69,7 +69,7 @@ public class OptionsTests
     {
         var output = Play.RunIn(Saved.Returning(), "click OptionsButton", "wait 1", "key LeftArrow", "key LeftArrow", "inspect ui_control",
             "key RightArrow", "key Return", "inspect AccelerometerButton");
-        Assert.Contains("ui_control: active at (-5.0, 40.0, 0.0)", output);
+        Assert.Contains("ui_control: active at (-5.0, -960.0, 0.0)", output);
         Assert.Contains("triggers={ButtonPressed: 1}", output);
     }
 
@@ -77,8 +77,8 @@ public class OptionsTests
     public void CreditsScrollOnceAndComeBack()
     {
         var output = Play.RunIn(Saved.Returning(), "click CreditsButton", "wait 20", "click CreditsButton", "inspect credits_scroller", "wait 17", "inspect credits_scroller");
-        Assert.Contains("credits_scroller: active at (0.0, 44.", output);
-        Assert.Contains("credits_scroller: active at (0.0, -40.0, 0.0)", output);
+        Assert.Contains("credits_scroller: active at (0.0, -95", output);
+        Assert.Contains("credits_scroller: active at (0.0, -1040.0, 0.0)", output);
     }
 
     [Fact]
