@@ -98,7 +98,7 @@ public static class Scene
         var cloud = Art(Make("cloud", null, 0, 0));
         cloud.tag = "CloudTag";
         Box(cloud, 12, 4, true);
-        cloud.AddComponent<ParallaxShift>().parallaxRatio = 0.8;
+        cloud.AddComponent<ParallaxShift>().parallaxRatio = 0.5;
         cloud.AddComponent<BG_Destroy>();
         Engine.MakePrefab(cloud);
         var obstacle = Engine.MakePrefab(Box(Art(Make("obstacle", null, 0, 0)), 2, 2, true));
@@ -157,7 +157,7 @@ public static class Scene
         Box(donkey, 8, 6, false, typeof(PolygonCollider2D));
         var walk = gm.Donkey = donkey.AddComponent<AddForceScript>();
         walk.lerpSpeed = 2;
-        walk.distanceRatio = 0.5f;
+        walk.distanceRatio = 0.4f;
         donkey.AddComponent<BagCollisionControl>();
         gm.DonkeyAnimator = donkey.AddComponent<Animator>();
         var cart = Box(Art(Make("Cart", donkey.transform, -43, 24)), 10, 2);
@@ -185,7 +185,7 @@ public static class Scene
         Box(Make("BGTrigger", cam.transform, -210, 45), 2, 200, true).tag = "BGTag";
         Box(Make("Killzone", cam.transform, -225, 45, typeof(Killzone)), 2, 200, true);
 
-        var clouds = gm.cloudSpawn = Box(Make("CloudSpawner", cam.transform, 100, 80), 10, 20, true).AddComponent<CloudSpawner>();
+        var clouds = gm.cloudSpawn = Box(Make("CloudSpawner", cam.transform, -150, 80), 10, 20, true).AddComponent<CloudSpawner>();
         clouds.cloudPrefab = cloud;
         clouds.spawnDistance = 300;
         clouds.scaleVariation = 0.5f;

@@ -5,10 +5,10 @@ using Xunit;
 /// <summary>The social network: sign-in, leaderboard, score saving, userpics, invites, logout and app events.</summary>
 public class SocialTests
 {
-    /// <summary>Bob signs in, plays a run of 96 and saves it, then signs out.</summary>
+    /// <summary>Bob signs in, plays a run of 95 and saves it, then signs out.</summary>
     static readonly string[] BobLeads = { "signin 1002 Bob", "click FacebookButton", "wait 1", "type ScoreField 90", "send DebugCommands SetScore",
         "tap 960", "wait 14", "tap 960", "wait 1", "click FBLogoutButton", "wait 1" };
-    /// <summary>Ana, a new user, signs in, plays a run of 36 and saves it.</summary>
+    /// <summary>Ana, a new user, signs in, plays a run of 35 and saves it.</summary>
     static readonly string[] AnaFollows = { "signin 1001 Ana", "click FacebookButton", "wait 1", "type ScoreField 30", "send DebugCommands SetScore",
         "wait 14", "tap 960", "wait 1" };
 
@@ -42,21 +42,22 @@ public class SocialTests
         Assert.Contains("iD=\"1002\"", output.Split("UserpicInstance(Clone)1:")[0].Split("UserpicInstance(Clone)0:").Last());
         Assert.Contains("_HighlightedColor=RGBA(0.30, 0.60, 1.00, 1.00)", output.Split("UserpicInstance(Clone)1:").Last());
         Assert.Contains("iD=\"1001\"", output.Split("UserpicInstance(Clone)1:").Last());
-        Assert.Contains("RecordCup: active at (146.0, 31.0, 2.0)", output);
-        Assert.Equal("36", Play.Last(output, "best"));
-        Assert.Contains("RecordSign: active at (26.0, 19.0, 2.0)", output);
+        Assert.Contains("RecordCup: active at (191.5, 31.0, 2.0)", output);
+        Assert.Equal("35", Play.Last(output, "best"));
+        Assert.Contains("RecordSign: active at (41.5, 19.0, 2.0)", output);
         Assert.Contains("Stars_1: active", output);
     }
 
     [Fact]
     public void ScoresAreSavedAfterThePublishPermissionOrLocallyWithoutInternet()
     {
-        var output = Play.RunIn(Saved.Returning(), BobLeads.Take(7).Concat(new[] { "inspect DisclaimerDialogue", "tap 960", "wait 0.1", "show", "wait 1", "show" }).ToArray());
+        var output = Play.RunIn(Saved.Returning(), BobLeads.Take(7).Concat(new[] { "inspect DisclaimerDialogue", "tap 960", "wait 0.1", "show", "wait 1", "show", "inspect RecordSign" }).ToArray());
         Assert.Contains("parameters={Speed: 1}", output);
         Assert.Contains("log: Cannot Save the Score to FB - No publish_actions permission!", output);
         Assert.Equal(new[] { "state: lost", "state: counting" }, output.Split('\n').Where(l => l.StartsWith("state:")));
         Assert.Contains("log: LEADERBOARD contains: 1 users", output);
-        Assert.Contains("log: Facebook BEST score... 96", output);
+        Assert.Contains("log: Facebook BEST score... 95", output);
+        Assert.Contains("RecordSign: active at (-46.0, 38.0, 2.0)", output);
 
         output = Both(Saved.Returning(), "type ScoreField 50", "send DebugCommands SetScore", "wait 14", "tap 960", "show", "wait 1", "show");
         var score = Play.Last(output.Split("> wait 1").Last(), "best");

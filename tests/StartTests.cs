@@ -91,7 +91,7 @@ public class StartTests
 
         output = Play.RunIn(Saved.Returning("HighScore\t80"), "wait 0.1", "inspect Stars_2", "inspect RecordSign");
         Assert.Contains("Stars_2: active", output);
-        Assert.Contains("RecordSign: active at (114.0, 19.0, 2.0)", output);
+        Assert.Contains("RecordSign: active at (154.0, 19.0, 2.0)", output);
     }
 
     [Fact]
