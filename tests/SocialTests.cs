@@ -19,6 +19,7 @@ public class SocialTests
     {
         var output = Play.Run("signin 1001 Ana", "wait 0.5", "click FacebookButton", "wait 1", "show", "inspect FacebookButton", "inspect FBLogoutIcon");
         Assert.Contains("log: FB is NOT logged in after INIT Callback", output);
+        Assert.Contains("app event: fb_mobile_activate_app", output);
         Assert.Contains("log: Current permissions list: public_profile,user_friends", output);
         Assert.Contains("log:  ----- REQUESTING LEADERBOARD -----", output);
         Assert.Contains("MeshRenderer: enabled=False", output.Split("FBLogoutIcon:")[0]);
@@ -137,8 +138,8 @@ public class SocialTests
         Assert.Contains("Star1: active", output);
         Assert.Contains("enabled=True", output.Split("Star1:")[1].Split("EndgameScore:")[0]);
         Assert.Equal(1, Saved.Number(output, "plays"));
-        Assert.Equal(new[] { "app event: fb_mobile_reached_score_tier_1 " + distance }, output.Split('\n').Where(l => l.StartsWith("app event:")));
+        Assert.Equal(new[] { "app event: fb_mobile_reached_score_tier_1 " + distance }, output.Split('\n').Where(l => l.StartsWith("app event: fb_mobile_reached")));
         output = Play.RunIn(dir, "type ScoreField 30", "send DebugCommands SetScore", "tap 960", "wait 14", "send EndgameMenuManager EndgameScreenReady", "wait 1", "show");
-        Assert.DoesNotContain("app event:", output);
+        Assert.DoesNotContain("app event: fb_mobile_reached", output);
     }
 }

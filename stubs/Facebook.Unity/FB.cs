@@ -71,7 +71,7 @@ namespace Facebook.Unity
             });
         }
 
-        public static void ActivateApp() => GraphServer.Activations++;
+        public static void ActivateApp() => GraphServer.AppEvents.Add("fb_mobile_activate_app");
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) =>
             GraphServer.AppEvents.Add(valueToSum.HasValue ? logEvent + " " + valueToSum.Value : logEvent);
@@ -145,7 +145,6 @@ namespace Facebook.Unity
         public static string SigninId { get; private set; }
         public static string SigninName { get; private set; }
         public static List<string> AppEvents { get; } = new List<string>();
-        public static int Activations { get; internal set; }
 
         /// <summary>The host's `signin ID NAME`; a null id is `signin cancel`.</summary>
         public static void SignIn(string id, string name)

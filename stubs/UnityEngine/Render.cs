@@ -125,8 +125,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetTrigger(string name) => triggers[name] = triggers.TryGetValue(name, out var n) ? n + 1 : 1;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
-        public int TriggerCount(string name) => triggers.TryGetValue(name, out var n) ? n : 0;
     }
 
     /// <summary>A sound: each clip is a blank half second; a looping one plays until paused.</summary>
@@ -141,7 +139,6 @@ namespace UnityEngine
         int samples;
 
         public bool isPlaying => played && !paused && (loop || Time.realtimeSinceStartup < end);
-        public bool isPaused => paused;
         public void Play()
         {
             plays++;
@@ -184,12 +181,6 @@ namespace UnityEngine
             float unit = 2 * orthographicSize / Screen.height;
             var c = transform.position;
             return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, c.z + p.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            float unit = 2 * orthographicSize / Screen.height;
-            var c = transform.position;
-            return new Vector3((w.x - c.x) / unit + Screen.width / 2f, (w.y - c.y) / unit + Screen.height / 2f, w.z - c.z);
         }
     }
 
