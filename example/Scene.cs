@@ -103,7 +103,7 @@ public static class Scene
         Engine.MakePrefab(cloud);
         var obstacle = Engine.MakePrefab(Box(Art(Make("obstacle", null, 0, 0)), 2, 2, true));
 
-        var userpic = Art(Make("UserpicInstance", null, 0, 0), "_HighlightedColor");
+        var userpic = Art(Make("FBUserpicInstance", null, 0, 0), "_HighlightedColor");
         Get<MeshRenderer>(userpic).sharedMaterial.SetColor("_HighlightedColor", new Color(0.3f, 0.6f, 1f, 0f));
         Box(userpic, 3, 3, false, typeof(CircleCollider2D));
         var upic = userpic.AddComponent<FBUserpicInstance>();
@@ -171,12 +171,12 @@ public static class Scene
         var obstacles = Get<ObstacleSpawner>(Make("ObstacleSpawner", donkey.transform, 90, 34, typeof(ObstacleSpawner)));
         obstacles.easyDistance = 60;
         obstacles.obstacles = new[] { obstacle };
-        var ghost = Make("GhostBag", null, -20, 60, typeof(GhostBagDissolve));
+        var ghost = Make("GhostBagDissolve", null, -20, 60, typeof(GhostBagDissolve));
         Make("ghostVisual", ghost.transform, -20, 60, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().sharedMaterial = gm.bagsGhostMaterial;
         gm.GhostBag = ghost;
 
         // The camera follows the donkey; behind it, the background trigger and the killzone.
-        var cam = Make("Main Camera", null, -10, 45, typeof(Camera), typeof(FollowCamScript));
+        var cam = Make("FollowCamScript", null, -10, 45, typeof(Camera), typeof(FollowCamScript));
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(-10, 45, -10);
         Get<Camera>(cam).orthographicSize = 30;
@@ -190,13 +190,13 @@ public static class Scene
         clouds.spawnDistance = 300;
         clouds.scaleVariation = 0.5f;
         clouds.count = 4;
-        for (int i = 0; i < 3; i++) Box(Art(Make("Background" + (i + 1), null, 140 * i, 49, typeof(BG_Pusher))), 140, 60, true);
+        for (int i = 0; i < 3; i++) Box(Art(Make("BG_Pusher" + (i + 1), null, 140 * i, 49, typeof(BG_Pusher))), 140, 60, true);
         Art(Make("ParallaxShift", null, 40, 70, typeof(ParallaxShift))).GetComponent<ParallaxShift>().parallaxRatio = 0.9;
         Art(Make("Mover", null, 60, 90, typeof(Mover)));
 
         gm.RecordSign = Make("RecordSign", null, -46, 38);
         Label("RecordSignText", gm.RecordSign.transform);
-        gm.mileSign = Make("MileSign", null, 0, 38.6f, typeof(MileSignMover));
+        gm.mileSign = Make("MileSignMover", null, 0, 38.6f, typeof(MileSignMover));
         Label("MileSignText", gm.mileSign.transform);
         gm.RecordCup = Art(Make("RecordCup", null, -66.7f, 31));
         Label("RecordCupText", gm.RecordCup.transform);
@@ -279,7 +279,7 @@ public static class Scene
         tutorial.step = new GameObject[5];
         for (int i = 1; i <= 4; i++)
         {
-            var hint = Box(Make("TutorialStep" + i, ui, 0, 50), 20, 10);
+            var hint = Box(Make("TutorialReact" + i, ui, 0, 50), 20, 10);
             var react = hint.AddComponent<TutorialReact>();
             react.step = i;
             react.TouchVersion = Make("TouchVersion" + i, hint.transform, 0, 50);

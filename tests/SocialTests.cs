@@ -38,11 +38,11 @@ public class SocialTests
     [Fact]
     public void TheLeaderboardShowsPlayersHighestFirstWithTheLeaderOnTheCup()
     {
-        var output = Both(Saved.Returning(), "show", "inspect UserpicInstance(Clone)0", "inspect UserpicInstance(Clone)1", "inspect RecordCup", "inspect RecordSign", "inspect Stars_1");
+        var output = Both(Saved.Returning(), "show", "inspect FBUserpicInstance(Clone)0", "inspect FBUserpicInstance(Clone)1", "inspect RecordCup", "inspect RecordSign", "inspect Stars_1");
         Assert.Contains("log: LEADERBOARD contains: 2 users", output);
-        Assert.Contains("iD=\"1002\"", output.Split("UserpicInstance(Clone)1:")[0].Split("UserpicInstance(Clone)0:").Last());
-        Assert.Contains("_HighlightedColor=RGBA(0.30, 0.60, 1.00, 1.00)", output.Split("UserpicInstance(Clone)1:").Last());
-        Assert.Contains("iD=\"1001\"", output.Split("UserpicInstance(Clone)1:").Last());
+        Assert.Contains("iD=\"1002\"", output.Split("FBUserpicInstance(Clone)1:")[0].Split("FBUserpicInstance(Clone)0:").Last());
+        Assert.Contains("_HighlightedColor=RGBA(0.30, 0.60, 1.00, 1.00)", output.Split("FBUserpicInstance(Clone)1:").Last());
+        Assert.Contains("iD=\"1001\"", output.Split("FBUserpicInstance(Clone)1:").Last());
         Assert.Contains("RecordCup: active at (191.5, 31.0, 2.0)", output);
         Assert.Equal("35", Play.Last(output, "best"));
         Assert.Contains("RecordSign: active at (41.5, 19.0, 2.0)", output);
@@ -90,11 +90,11 @@ public class SocialTests
     {
         var output = Play.Run("click OptionsButton", "wait 1", "click LeaderboardButton", "inspect OptionsMenu");
         Assert.Contains("ActiveButtons=[SoundButton", output);
-        output = Both(Saved.Returning(), "click OptionsButton", "wait 1", "click LeaderboardButton", "wait 1", "inspect UserpicInstance(Clone)1", "inspect OptionsMenu",
-            "key DownArrow", "wait 1", "inspect UserpicInstance(Clone)1", "inspect OptionsMenu", "key UpArrow", "wait 1", "inspect UserpicInstance(Clone)1");
+        output = Both(Saved.Returning(), "click OptionsButton", "wait 1", "click LeaderboardButton", "wait 1", "inspect FBUserpicInstance(Clone)1", "inspect OptionsMenu",
+            "key DownArrow", "wait 1", "inspect FBUserpicInstance(Clone)1", "inspect OptionsMenu", "key UpArrow", "wait 1", "inspect FBUserpicInstance(Clone)1");
         var parts = output.Split("> key ");
         Assert.Contains("Active=True", parts[0]);
-        Assert.Contains("ActiveButtons=[UserpicInstance(Clone)3", parts[0]);
+        Assert.Contains("ActiveButtons=[FBUserpicInstance(Clone)3", parts[0]);
         Assert.Contains("Active=False", parts[1]);
         Assert.Contains("ActiveButtons=[SoundButton", parts[1]);
         Assert.Contains("Active=True", parts[2]);
@@ -103,8 +103,8 @@ public class SocialTests
     [Fact]
     public void InvitesAndChallengesAreSentOrCancelled()
     {
-        var output = Both(Saved.Returning(), "click AddFriendButton", "click UserpicInstance(Clone)2", "click UserpicInstance(Clone)1", "wait 1", "show",
-            "click FBLogoutButton", "wait 1", "signin 1002 Bob", "click FacebookButton", "wait 1", "click UserpicInstance(Clone)1", "wait 1", "show",
+        var output = Both(Saved.Returning(), "click AddFriendButton", "click FBUserpicInstance(Clone)2", "click FBUserpicInstance(Clone)1", "wait 1", "show",
+            "click FBLogoutButton", "wait 1", "signin 1002 Bob", "click FacebookButton", "wait 1", "click FBUserpicInstance(Clone)1", "wait 1", "show",
             "signin cancel", "click AddFriendButton", "wait 1", "show");
         var log = output.Split('\n').Where(l => l.StartsWith("log: Invitation") || l.StartsWith("log: Challenge")).ToArray();
         Assert.Equal(4, log.Length);
@@ -117,11 +117,11 @@ public class SocialTests
     [Fact]
     public void LogoutEmptiesTheSlotsAndGoesBackToTheLocalBest()
     {
-        var output = Both(Saved.Returning("HighScore\t5"), "click FBLogoutButton", "wait 1", "show", "inspect UserpicInstance(Clone)1", "inspect RecordCup",
+        var output = Both(Saved.Returning("HighScore\t5"), "click FBLogoutButton", "wait 1", "show", "inspect FBUserpicInstance(Clone)1", "inspect RecordCup",
             "signin 1001 Ana", "click OptionsButton", "wait 1", "key LeftArrow", "key LeftArrow", "key LeftArrow", "key Return", "wait 1", "show");
         Assert.Contains("log: FB is logged OUT", output);
         Assert.Equal("5", output.Split('\n').First(l => l.StartsWith("best: ")).Substring(6));
-        Assert.Contains("UserpicInstance(Clone)1: inactive", output);
+        Assert.Contains("FBUserpicInstance(Clone)1: inactive", output);
         Assert.Contains("RecordCup: active at (-66.7, 31.0, 2.0)", output);
         Assert.Contains("log: Current permissions list:", output.Split("> signin 1001 Ana").Last());
     }

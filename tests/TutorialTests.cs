@@ -20,20 +20,20 @@ public class TutorialTests
     public void TheStartHintShowsAfterFiveIdleSecondsOnAFirstLaunch()
     {
         var dir = Play.NewSaveDir();
-        var output = Play.RunIn(dir, "wait 4.5", "inspect TutorialStep4", "wait 1", "inspect TutorialStep4", "inspect TouchVersion4", "click TutorialStep4", "wait 0.1", "inspect TutorialStep4");
-        Assert.Equal(new[] { "inactive", "active", "active", "inactive" }, output.Split('\n').Where(l => l.StartsWith("TutorialStep4:") || l.StartsWith("TouchVersion4:")).Select(l => l.Split(' ')[1]));
+        var output = Play.RunIn(dir, "wait 4.5", "inspect TutorialReact4", "wait 1", "inspect TutorialReact4", "inspect TouchVersion4", "click TutorialReact4", "wait 0.1", "inspect TutorialReact4");
+        Assert.Equal(new[] { "inactive", "active", "active", "inactive" }, output.Split('\n').Where(l => l.StartsWith("TutorialReact4:") || l.StartsWith("TouchVersion4:")).Select(l => l.Split(' ')[1]));
         Assert.Contains("TutorialStep4\tTrue", Saved.Prefs(dir));
-        output = Play.Run("device tv on", "wait 5.5", "inspect TV_Version4", "key Return", "wait 0.1", "inspect TutorialStep4");
+        output = Play.Run("device tv on", "wait 5.5", "inspect TV_Version4", "key Return", "wait 0.1", "inspect TutorialReact4");
         Assert.Contains("TV_Version4: active", output);
-        Assert.Contains("TutorialStep4: inactive", output);
-        Assert.Contains("TutorialStep4: inactive", Play.Run("wait 2", "key LeftArrow", "wait 4", "inspect TutorialStep4"));
+        Assert.Contains("TutorialReact4: inactive", output);
+        Assert.Contains("TutorialReact4: inactive", Play.Run("wait 2", "key LeftArrow", "wait 4", "inspect TutorialReact4"));
     }
 
     [Fact]
     public void LeanHintsSlowTimeAndTheMatchingInputCompletesThem()
     {
         var dir = Steps();
-        var output = Play.RunIn(dir, "tap 960", "wait 6", "inspect _GM", "inspect TutorialFade", "inspect TouchVersion1", "click TutorialStep1", "wait 0.1", "inspect _GM");
+        var output = Play.RunIn(dir, "tap 960", "wait 6", "inspect _GM", "inspect TutorialFade", "inspect TouchVersion1", "click TutorialReact1", "wait 0.1", "inspect _GM");
         Assert.Equal(0.333f, TimeSpeed(output, 1), 2);
         Assert.Contains("TutorialFade: active", output);
         Assert.Contains("TouchVersion1: active", output);
@@ -55,8 +55,8 @@ public class TutorialTests
     public void TheFallHintSlowsTimeMoreAndItsTapRevives()
     {
         var dir = Steps(1);
-        var output = Play.RunIn(dir, "tap 960", "wait 7.4", "inspect TutorialStep3", "wait 0.3", "inspect _GM", "click TutorialStep3", "wait 0.1", "show");
-        Assert.Contains("TutorialStep3: active", output);
+        var output = Play.RunIn(dir, "tap 960", "wait 7.4", "inspect TutorialReact3", "wait 0.3", "inspect _GM", "click TutorialReact3", "wait 0.1", "show");
+        Assert.Contains("TutorialReact3: active", output);
         Assert.InRange(TimeSpeed(output, 1), 0.16f, 0.35f);
         Assert.Equal("reviving", Play.Last(output, "state"));
         Assert.Equal("0", Play.Last(output, "revives"));
@@ -71,10 +71,10 @@ public class TutorialTests
     public void DoneStepsStayDoneAndALossStopsARunningStep()
     {
         var dir = Steps(1);
-        var output = Play.RunIn(dir, "tap 960", "wait 6", "inspect TutorialStep1", "click RestartButton", "wait 6", "inspect TutorialStep1");
-        Assert.DoesNotContain("TutorialStep1: active", output);
-        output = Play.RunIn(Steps(), "tap 960", "wait 6", "inspect TutorialStep1", "wait 8", "show", "inspect _GM", "inspect Tutorial");
-        Assert.Contains("TutorialStep1: active", output);
+        var output = Play.RunIn(dir, "tap 960", "wait 6", "inspect TutorialReact1", "click RestartButton", "wait 6", "inspect TutorialReact1");
+        Assert.DoesNotContain("TutorialReact1: active", output);
+        output = Play.RunIn(Steps(), "tap 960", "wait 6", "inspect TutorialReact1", "wait 8", "show", "inspect _GM", "inspect Tutorial");
+        Assert.Contains("TutorialReact1: active", output);
         Assert.Equal("lost", Play.Last(output, "state"));
         Assert.Equal(1f, TimeSpeed(output, 1));
         Assert.Contains("bActive=False currentStep=0", output);

@@ -10,16 +10,16 @@ public class WorldTests
     public void TheWorldScrollsAsTheDonkeyWalks()
     {
         var output = Play.RunIn(Saved.Returning(), "inspect cloud(Clone)", "tap 960", "wait 3.5", "axis TV_DPAD_X 0.1", "wait 40",
-            "inspect startGround(Clone)", "inspect mediumGround(Clone)", "inspect Background1", "inspect cloud(Clone)", "inspect ParallaxShift", "inspect obstacle(Clone)",
-            "inspect DonkeyAnimated", "inspect Main Camera", "inspect Cart", "inspect DrawLine", "wait 40");
+            "inspect startGround(Clone)", "inspect mediumGround(Clone)", "inspect BG_Pusher1", "inspect cloud(Clone)", "inspect ParallaxShift", "inspect obstacle(Clone)",
+            "inspect DonkeyAnimated", "inspect FollowCamScript", "inspect Cart", "inspect DrawLine", "wait 40");
         Assert.True(Saved.Number(Play.RunIn(Saved.Returning(), "tap 960", "wait 4", "inspect bag(Clone)0"), "velocity") < 0);
         Assert.Contains("no object startGround(Clone)", output);
         Assert.Contains("mediumGround(Clone): active at (420.0, 9.0, 0.0)", output);
-        Assert.Contains("Background1: active at (420.0, 49.0, 0.0)", output);
+        Assert.Contains("BG_Pusher1: active at (420.0, 49.0, 0.0)", output);
         Assert.True(float.Parse(X(output, "cloud(Clone)")) > 150);
-        Assert.Equal(40 + 0.9 * (float.Parse(X(output, "Main Camera")) + 10), float.Parse(X(output, "ParallaxShift")), 0);
+        Assert.Equal(40 + 0.9 * (float.Parse(X(output, "FollowCamScript")) + 10), float.Parse(X(output, "ParallaxShift")), 0);
         Assert.Contains("obstacle(Clone): active at (150.", output);
-        Assert.InRange(float.Parse(X(output, "Main Camera")) - float.Parse(X(output, "DonkeyAnimated")), 18, 21);
+        Assert.InRange(float.Parse(X(output, "FollowCamScript")) - float.Parse(X(output, "DonkeyAnimated")), 18, 21);
         Assert.Contains("positions=[(" + X(output, "DrawLine") + ", 24.5, 0.0), (" + X(output, "DonkeyAnimated") + ", 23.0, 0.0)]", output);
         Assert.Contains("DESTROYING obstacle(Clone)", output);
     }
@@ -27,10 +27,10 @@ public class WorldTests
     [Fact]
     public void TheMileSignStandsAtEachMilestoneInTurnAndTheRecordSignAtTheBest()
     {
-        var output = Play.RunIn(Saved.Returning(), "inspect MileSign", "inspect RecordSign", "tap 960", "wait 3.5", "axis TV_DPAD_X 0.1", "wait 34", "inspect MileSign");
-        Assert.Contains("MileSign: active at (16.5, 19.0, 3.0)", output);
+        var output = Play.RunIn(Saved.Returning(), "inspect MileSignMover", "inspect RecordSign", "tap 960", "wait 3.5", "axis TV_DPAD_X 0.1", "wait 34", "inspect MileSignMover");
+        Assert.Contains("MileSignMover: active at (16.5, 19.0, 3.0)", output);
         Assert.Contains("RecordSign: active at (-46.0, 19.0, 2.0)", output);
-        Assert.Contains("MileSign: active at (141.5, 19.0, 3.0)", output);
+        Assert.Contains("MileSignMover: active at (141.5, 19.0, 3.0)", output);
     }
 
     [Fact]
@@ -51,15 +51,15 @@ public class WorldTests
         Assert.Contains("text=\" AndroidTV detected\"", output);
         Assert.Contains("TVIcon: active", output);
         output = Play.RunIn(Saved.Returning(), "inspect TVIcon", "inspect FX_FadeInOut", "inspect ghostVisual", "inspect Mover", "axis TV_DPAD_X 1", "key RightArrow",
-            "wait 1", "show", "inspect TVIcon", "inspect GhostBag", "inspect Mover", "type ScoreField 200", "send DebugCommands SetScore", "wait 0.1", "inspect DecorR",
-            "inspect resolution_fit", "inspect resolution_scale", "wait 1.5", "inspect FX_FadeInOut", "inspect GhostBag", "click RestartButton", "wait 0.1", "inspect FX_FadeInOut");
+            "wait 1", "show", "inspect TVIcon", "inspect GhostBagDissolve", "inspect Mover", "type ScoreField 200", "send DebugCommands SetScore", "wait 0.1", "inspect DecorR",
+            "inspect resolution_fit", "inspect resolution_scale", "wait 1.5", "inspect FX_FadeInOut", "inspect GhostBagDissolve", "click RestartButton", "wait 0.1", "inspect FX_FadeInOut");
         Assert.Equal(new[] { "TVIcon: inactive", "TVIcon: active" }, output.Split('\n').Where(l => l.StartsWith("TVIcon:")).Select(l => l.Split(" at")[0]));
         Assert.Contains("log: TV REMOTE INPUT DETECTED!", output);
         Assert.Contains("color=RGBA(0.00, 0.00, 0.00, 0.98)", output);
         Assert.Equal(new[] { "FX_FadeInOut: active", "FX_FadeInOut: inactive", "FX_FadeInOut: inactive" }, output.Split('\n').Where(l => l.StartsWith("FX_FadeInOut:")).Select(l => l.Split(" at")[0]));
         Assert.Contains("_Color=RGBA(0.00, 1.00, 1.00, 1.00)", output);
-        Assert.Contains("GhostBag: active", output);
-        Assert.Contains("no object GhostBag", output);
+        Assert.Contains("GhostBagDissolve: active", output);
+        Assert.Contains("no object GhostBagDissolve", output);
         Assert.Equal(60 - 5 / 60f * 61, float.Parse(X(output, "Mover")), 0);
         Assert.Contains("DecorR: active at (4.0, -925.0, 0.0)", output);
         Assert.Contains("resolution_fit: active at (40.0, -930.0, 0.0)", output);
