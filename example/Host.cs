@@ -64,8 +64,8 @@ public static class Host
                 break;
             case "type":
                 var field = Engine.Find(arg)?.GetComponent<Text>();
-                if (field != null) field.text = rest;
-                else Engine.Typed[arg] = rest;
+                if (field == null) return "no text field " + arg + "\n";
+                field.text = rest;
                 break;
             case "send":
                 var receiver = Engine.Find(arg);

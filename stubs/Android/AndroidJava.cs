@@ -17,6 +17,7 @@ namespace UnityEngine
             this.args = args;
         }
 
+        /// <summary>Nothing to release: no Java reference is held.</summary>
         public void Dispose() { }
 
         public T Call<T>(string methodName, params object[] args)

@@ -6,7 +6,7 @@ using System;
 namespace UnityEngine.Advertisements
 {
     public enum ShowResult { Failed, Skipped, Finished }
-    public enum PlacementState { Ready, NotAvailable, Disabled, Waiting, NoFill }
+    public enum PlacementState { Ready, NoFill }
 
     public class ShowOptions
     {

@@ -115,7 +115,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs an answer that a server, a store or a dialog gives, a fifth of a second later.</summary>
-        public static void Later(Action act, int frames = 12) => later.Add((act, Time.frameCount + frames));
+        public static void Later(Action act) => later.Add((act, Time.frameCount + 12));
 
         /// <summary>The host's pause and resume: OnApplicationPause to every script.</summary>
         public static void Pause(bool paused) => Each(mb => Send(mb, "OnApplicationPause", paused));
@@ -227,7 +227,7 @@ namespace UnityEngine
             root.transform.parent_?.children.Remove(root.transform);
         }
 
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+        internal static Object Clone(Object original, Vector3 position, Quaternion rotation, Transform parent)
         {
             var map = new Dictionary<Object, Object>();
             var source = original is GameObject g ? g : ((Component)original).go;
@@ -236,8 +236,8 @@ namespace UnityEngine
             copy.transform.parent_ = null;
             foreach (var comp in map.Values.OfType<Component>()) Remap(comp, map);
             if (parent != null) copy.transform.SetParent(parent);
-            if (position.HasValue) copy.transform.position = position.Value;
-            if (rotation.HasValue) copy.transform.rotation = rotation.Value;
+            copy.transform.position = position;
+            copy.transform.rotation = rotation;
             foreach (var o in Tree(copy).ToList())
                 foreach (var comp in o.components.ToList())
                     if (comp is MonoBehaviour mb) { behaviours.Add(mb); if (!building) Wake(mb); }
@@ -306,20 +306,11 @@ namespace UnityEngine
         internal static void Step(MonoBehaviour mb, Coroutine c)
         {
             c.frame = Time.frameCount;
-            c.wait = null;
-            while (c.stack.Count > 0)
-            {
-                bool more;
-                try { more = c.stack.Peek().MoveNext(); }
-                catch (Exception e) { Debug.LogError(mb.GetType().Name + " coroutine: " + e); c.stopped = true; break; }
-                if (c.stopped) break;
-                if (!more) { c.stack.Pop(); continue; }
-                var cur = c.stack.Peek().Current;
-                if (cur is IEnumerator nested) { c.stack.Push(nested); continue; }
-                c.wait = cur is Coroutine inner ? new WaitUntil(() => inner.stopped || inner.stack.Count == 0) : cur;
-                return;
-            }
-            mb.coroutines.Remove(c);
+            bool more;
+            try { more = c.routine.MoveNext(); }
+            catch (Exception e) { Debug.LogError(mb.GetType().Name + " coroutine: " + e); more = false; }
+            if (more && !c.stopped) c.wait = c.routine.Current;
+            else mb.coroutines.Remove(c);
         }
     }
 
@@ -336,7 +327,7 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public enum KeyCode { None, Return, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, Menu, Space }
+    public enum KeyCode { Return, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, Menu }
 
     public static class Input
     {

@@ -34,8 +34,6 @@ namespace UnityEngine
         }
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, position, rotation, parent);
 
@@ -169,7 +167,7 @@ namespace UnityEngine
     public class Coroutine
     {
         internal string name;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal object wait;
         internal int frame;
         internal bool stopped;
@@ -182,13 +180,13 @@ namespace UnityEngine
 
         public static void print(object message) => Debug.Log(message);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Run(new Coroutine(), routine);
+        public Coroutine StartCoroutine(IEnumerator routine) => Run(new Coroutine { routine = routine });
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = Engine.FindMethod(GetType(), methodName);
             var args = m.GetParameters().Length == 0 ? null : new[] { value };
-            return Run(new Coroutine { name = methodName }, (IEnumerator)m.Invoke(this, args));
+            return Run(new Coroutine { name = methodName, routine = (IEnumerator)m.Invoke(this, args) });
         }
         public void StopCoroutine(string methodName)
         {
@@ -200,9 +198,8 @@ namespace UnityEngine
             foreach (var c in coroutines) c.stopped = true;
             coroutines.Clear();
         }
-        Coroutine Run(Coroutine c, IEnumerator routine)
+        Coroutine Run(Coroutine c)
         {
-            c.stack.Push(routine);
             coroutines.Add(c);
             Engine.Step(this, c);
             return c;

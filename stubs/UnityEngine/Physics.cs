@@ -13,7 +13,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float gravityScale = 1f, drag, angularDrag = 0.05f, mass = 1f;
+        public float gravityScale = 1f, drag, angularDrag = 0.05f;
         internal Vector2 force, impulse;
         internal Vector2? moveTarget;
 
@@ -31,14 +31,14 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        /// <summary>The box's size and offset, scaled by the object's scale.</summary>
-        public Vector2 size = new Vector2(1, 1), offset;
+        /// <summary>The box's size, scaled by the object's scale.</summary>
+        public Vector2 size = new Vector2(1, 1);
         public Bounds bounds
         {
             get
             {
                 var s = transform.localScale;
-                return new Bounds(transform.position + (Vector3)offset, new Vector3(size.x * Math.Abs(s.x), size.y * Math.Abs(s.y), 0));
+                return new Bounds(transform.position, new Vector3(size.x * Math.Abs(s.x), size.y * Math.Abs(s.y), 0));
             }
         }
     }
@@ -56,7 +56,6 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public Vector2 point, normal;
-        public float distance;
     }
 
     public static class Physics2D
@@ -82,7 +81,7 @@ namespace UnityEngine
                     rb.force = rb.impulse = Vector2.zero;
                     continue;
                 }
-                rb.velocity += (gravity * rb.gravityScale + rb.force / rb.mass) * dt + rb.impulse / rb.mass;
+                rb.velocity += (gravity * rb.gravityScale + rb.force) * dt + rb.impulse;
                 rb.velocity *= 1f / (1f + rb.drag * dt);
                 rb.force = rb.impulse = Vector2.zero;
                 Vector3 pos = rb.transform.position, next = pos + (Vector3)(rb.velocity * dt);
@@ -173,7 +172,7 @@ namespace UnityEngine
                 }
                 if (miss || tMin >= bestT) continue;
                 bestT = tMin;
-                best = new RaycastHit2D { collider = c, point = origin + direction * tMin, normal = normal, distance = tMin };
+                best = new RaycastHit2D { collider = c, point = origin + direction * tMin, normal = normal };
             }
             return best;
         }
