@@ -30,7 +30,7 @@ public static class Host
         var arg = words.Length > 1 ? words[1] : "";
         var rest = words.Length > 2 ? string.Join(" ", words.Skip(2)) : "";
         var whole = string.Join(" ", words.Skip(1));
-        // Device, network and sign-in settings typed first hold before the first frame.
+        // Device, network and sign-in settings typed first hold before the first frame, which builds and wakes the scene.
         if (!running && !new[] { "net", "device", "signin", "gamepad" }.Contains(words[0]))
         {
             running = true;
@@ -60,6 +60,8 @@ public static class Host
                 else if (arg == "battery") Engine.Battery = int.Parse(rest);
                 else if (arg == "vibration") Engine.Vibration = rest == "on";
                 else if (arg == "accelerometer") Engine.Accelerometer = rest == "on";
+                else if (arg == "fps") Engine.Fps = int.Parse(rest);
+                else if (arg == "screen") { Engine.ScreenWidth = int.Parse(words[2]); Engine.ScreenHeight = int.Parse(words[3]); }
                 else return "no device setting " + arg + "\n";
                 break;
             case "type":

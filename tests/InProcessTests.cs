@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>What only a test's own call can do: press the SDK example's menu, approve a purchase, fill two slots, slow the device.</summary>
+/// <summary>What only a test's own call can do: press the SDK example's menu, approve a purchase, fill two slots.</summary>
 public class InProcessTests
 {
     [Fact]
@@ -52,16 +52,5 @@ public class InProcessTests
         Assert.Equal(3, log.Split("Userpic 1003 Reading STARTED").Length - 1);
         Assert.Equal(1, log.Split("Userpic 1003 Reading ENDED *** CACHE HIT").Length - 1);
         Assert.Same(Global.UserpicCache["1003"], slots[2].GetComponent<MeshRenderer>().material.mainTexture);
-    }
-
-    [Fact]
-    public void AFirstLaunchDropsTheLevelOfDetailWhileTheFrameRateIsUnderFifty()
-    {
-        Host.Start(Play.NewSaveDir());
-        Host.Command("wait 0.1");
-        Engine.Find("FPSDisplay").GetComponent<FPSDisplay>().enabled = false;
-        Global.currentFPS = 30;
-        Assert.Equal("lod 1, antialiasing 2, sleep timeout -2", Play.Last(Host.Command("wait 2") + Host.Command("show"), "quality"));
-        Assert.Equal("lod 0, antialiasing 0, sleep timeout -2", Play.Last(Host.Command("wait 2") + Host.Command("show"), "quality"));
     }
 }

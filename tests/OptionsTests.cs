@@ -23,6 +23,12 @@ public class OptionsTests
     }
 
     [Fact]
+    public void AGamepadPluggedInAtLaunchOpensTheMenu()
+    {
+        Assert.Contains("state: menu; options open", Play.RunIn(Saved.Returning(), "gamepad Pad", "button JB1", "show"));
+    }
+
+    [Fact]
     public void ATapWhileTheMenuIsOpenOnlyClosesIt()
     {
         var output = Play.RunIn(Saved.Returning(), "click OptionsButton", "wait 1", "tap 960", "wait 1", "show");

@@ -30,7 +30,7 @@ public class SocialTests
         Assert.Contains("MeshRenderer: enabled=True", output);
 
         output = Play.Run("net off", "signin 1001 Ana", "wait 1", "show", "click FacebookButton", "send FBMan Login", "wait 1", "show", "inspect FacebookButton");
-        Assert.Contains("log: FB is logged OUT", output);
+        Assert.DoesNotContain("app event: fb_mobile_activate_app", output);
         Assert.Contains("triggers={DisabledButtonPressed: 1}", output);
         Assert.Contains("log: No Internet connection. Please check it and try again", output);
     }

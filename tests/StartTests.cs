@@ -106,7 +106,7 @@ public class StartTests
     [Fact]
     public void PauseStopsTimeAndResumeBringsItBack()
     {
-        var output = Play.RunIn(Saved.Returning(), "tap 960", "wait 6", "pause", "show", "wait 2", "show", "resume", "wait 2", "show");
+        var output = Play.Run("tap 960", "wait 5.5", "pause", "show", "wait 2", "show", "resume", "wait 2", "show");
         var distances = Lines(output, "distance: ");
         Assert.Equal(distances[0], distances[1]);
         Assert.True(int.Parse(distances[2]) > int.Parse(distances[1]));

@@ -41,7 +41,24 @@ public class WorldTests
         Assert.Equal("lod 2, antialiasing 4, sleep timeout -2", Play.Last(output, "quality"));
         Assert.Contains("LOD\t2", Saved.Prefs(dir));
         Assert.Equal("lod 1, antialiasing 2, sleep timeout -2", Play.Last(Play.RunIn(Saved.Returning("LOD\t1"), "show"), "quality"));
-        Assert.Equal("lod 0, antialiasing 0, sleep timeout -1", Play.Last(Play.RunIn(Saved.Returning(), "device battery 15", "wait 61", "show"), "quality"));
+        Assert.Equal("lod 0, antialiasing 0, sleep timeout -1", Play.Last(Play.RunIn(Saved.Returning(), "device battery 15", "show"), "quality"));
+    }
+
+    [Fact]
+    public void AFirstLaunchDropsTheLevelOfDetailWhileTheFrameRateIsUnderFifty()
+    {
+        var dir = Play.NewSaveDir();
+        var output = Play.RunIn(dir, "device fps 40", "wait 4", "show", "wait 3", "show", "key Escape");
+        Assert.Equal(new[] { "quality: lod 1, antialiasing 2, sleep timeout -2", "quality: lod 0, antialiasing 0, sleep timeout -2" }, output.Split('\n').Where(l => l.StartsWith("quality:")));
+        Assert.Contains("LOD\t0", Saved.Prefs(dir));
+    }
+
+    [Fact]
+    public void AWiderScreenMovesAndScalesTheFittedUi()
+    {
+        var output = Play.Run("device screen 2560 1080", "inspect resolution_fit", "inspect resolution_scale");
+        Assert.Contains("resolution_fit: active at (53.3, -930.0, 0.0)", output);
+        Assert.Contains("localScale=(1.3, 1.0, 1.0)", output.Split("resolution_scale:")[1]);
     }
 
     [Fact]

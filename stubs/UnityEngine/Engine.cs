@@ -20,7 +20,7 @@ namespace UnityEngine
         static readonly List<(Action act, int frame)> later = new List<(Action, int)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static Action builder;
-        static bool building, reload;
+        static bool building, reload, paused;
 
         public static bool Quitting { get; internal set; }
         /// <summary>The labels GUI.Label drew in the last frame.</summary>
@@ -31,19 +31,19 @@ namespace UnityEngine
 
         // Device and network state, as the host says.
         public static bool Internet = true, Tv, Vibration, Accelerometer = true;
-        public static int Battery = 100;
+        public static int Battery = 100, Fps = 60, ScreenWidth = 1920, ScreenHeight = 1080;
         /// <summary>Every vibration pattern the device was asked to play.</summary>
         public static List<long[]> Vibrations { get; } = new List<long[]>();
 
-        /// <summary>Starts the game: PlayerPrefs from saveDir, then the scene that build makes.</summary>
+        /// <summary>Starts the game: PlayerPrefs from saveDir, then at the first frame the scene that build makes.</summary>
         public static void Start(string saveDir, Action build)
         {
             Directory.CreateDirectory(saveDir);
             Application.persistentDataPath = Path.GetFullPath(saveDir);
             PlayerPrefs.Load();
             builder = build;
-            Quitting = false;
-            LoadScene();
+            Quitting = paused = false;
+            reload = true;
         }
 
         /// <summary>Marks a tree as an asset (a prefab): it is no part of the scene and never runs.</summary>
@@ -60,13 +60,15 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            for (int i = 0, n = Math.Max(1, (int)Math.Round(seconds * 60)); i < n && !Quitting; i++) Frame();
+            for (int i = 0, n = Math.Max(1, (int)Math.Round(seconds * Fps)); i < n && !Quitting; i++) Frame();
         }
 
-        /// <summary>One frame of 1/60 s of real time, in Unity's order.</summary>
+        /// <summary>One frame of 1/Fps s of real time, in Unity's order; none while the app is paused.</summary>
         public static void Frame()
         {
-            float dt = 1f / 60f;
+            if (reload) LoadScene();
+            if (paused) { Input.EndFrame(); return; }
+            float dt = 1f / Fps;
             Time.frameCount++;
             Time.unscaledDeltaTime = dt;
             Time.realtimeSinceStartup += dt;
@@ -118,7 +120,7 @@ namespace UnityEngine
         public static void Later(Action act) => later.Add((act, Time.frameCount + 12));
 
         /// <summary>The host's pause and resume: OnApplicationPause to every script.</summary>
-        public static void Pause(bool paused) => Each(mb => Send(mb, "OnApplicationPause", paused));
+        public static void Pause(bool pause) => Each(mb => Send(mb, "OnApplicationPause", paused = pause));
 
         public static GameObject Find(string name) => objects.FirstOrDefault(g => g && g.name == name);
 
@@ -373,8 +375,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width => 1920;
-        public static int height => 1080;
+        public static int width => Engine.ScreenWidth;
+        public static int height => Engine.ScreenHeight;
         public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToLandscapeLeft, autorotateToLandscapeRight;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
