@@ -30,6 +30,7 @@ public class Tutorial : MonoBehaviour {
 		bTutorialDone = bool.Parse(PlayerPrefs.GetString("TutorialDone",bool.FalseString));
 		currentStep = 0;  
 		bActive = false;
+		Global.bTutorialRunning = false;
 		// The listener only runs while the tutorial is unfinished. FinalizeTutorial stops it
 		// through step 5.
 		if(!bTutorialDone) StartCoroutine("TutorialListener");

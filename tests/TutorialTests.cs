@@ -79,4 +79,14 @@ public class TutorialTests
         Assert.Equal(1f, TimeSpeed(output, 1));
         Assert.Contains("bActive=False currentStep=0", output);
     }
+
+    [Fact]
+    public void AHintShowingAtARestartLeavesTheNextRunsTapsWorking()
+    {
+        var output = Play.Run("gamepad Pad", "wait 1", "tap 1500", "wait 3.7", "button JB5", "button JB5", "button JB5", "wait 1.5", "show",
+            "wait 2", "inspect TutorialReact3", "wait 1", "tap 900", "wait 4", "tap 1300", "inspect bag(Clone)9");
+        Assert.Equal("lost", Play.Last(output, "state"));
+        Assert.Contains("TutorialReact3: active", output);
+        Assert.True(Saved.Number(output, "impulse") > 0);
+    }
 }
