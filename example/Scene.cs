@@ -12,7 +12,7 @@ public static class Scene
     static readonly Shader Plain = new Shader("Plain"), Picture = new Shader("Userpic"), NoPicture = new Shader("Silhouette");
     /// <summary>The menus and buttons stand this far below the world, out of reach of its triggers.</summary>
     const float UI = -1000;
-    static readonly Color32 Grey = new Color32(128, 128, 128, 255), Dim = new Color32(60, 60, 60, 255);
+    static readonly Color32 Grey = new Color32(128, 128, 128, 255), Dim = new Color32(60, 60, 60, 255), Locked = new Color32(60, 60, 60, 90);
 
     static GameObject Make(string name, Transform parent, float x, float y, params Type[] types)
     {
@@ -211,23 +211,27 @@ public static class Scene
         Get<OptionsButton>(optionsButton).PassiveColor = Dim;
         Get<OptionsButton>(optionsButton).PlayPauseIcon = Make("PlayPauseIcon", optionsButton.transform, 50, 70).transform;
         gm.optionsButton = Get<OptionsButton>(optionsButton);
-        var sound = Button("SoundButton", panel, -20, 60, typeof(SoundButton));
+        var sound = Button("SoundButton", panel, 30, 60, typeof(SoundButton));
         Get<AudioSource>(sound).loop = true;
         Get<AudioSource>(sound).Play();
-        var tilt = Button("AccelerometerButton", panel, -15, 60, typeof(AccelerometerButton));
-        var pad = Button("GamepadButton", panel, -10, 60, typeof(GamepadButton));
-        var fbLogin = Button("FacebookButton", panel, -5, 60, typeof(FacebookButton), "_BG_Color1", "_BG_Color2", "_FG_Color1", "_FG_Color2");
+        var tilt = Button("AccelerometerButton", panel, 25, 60, typeof(AccelerometerButton));
+        var pad = Button("GamepadButton", panel, 20, 60, typeof(GamepadButton));
+        (Get<SoundButton>(sound).PassiveColor, Get<SoundButton>(sound).DisabledColor) = (Dim, Locked);
+        (Get<AccelerometerButton>(tilt).PassiveColor, Get<AccelerometerButton>(tilt).DisabledColor) = (Dim, Locked);
+        (Get<GamepadButton>(pad).PassiveColor, Get<GamepadButton>(pad).DisabledColor) = (Dim, Locked);
+        var fbLogin = Button("FacebookButton", panel, 15, 60, typeof(FacebookButton), "_BG_Color1", "_BG_Color2", "_FG_Color1", "_FG_Color2");
         Get<FacebookButton>(fbLogin).vcDisabled = new[] { (Color)Dim, Dim, Dim, Dim };
-        var fbLogout = Box(Make("FBLogoutButton", panel, 0, 60), 4, 4);
-        Art(Make("FBLogoutIcon", fbLogout.transform, 0, 60));
-        Art(Make("FBLogoutText", fbLogout.transform, 0, 60));
+        var fbLogout = Box(Make("FBLogoutButton", panel, 10, 60), 4, 4);
+        Art(Make("FBLogoutIcon", fbLogout.transform, 10, 60));
+        Art(Make("FBLogoutText", fbLogout.transform, 10, 60));
         fbLogout.AddComponent<FBLogoutButton>();
         var friend = Button("AddFriendButton", panel, 5, 60, typeof(AddFriendButton));
-        var board = Button("LeaderboardButton", panel, 10, 60, typeof(LeaderboardButton));
+        Get<AddFriendButton>(friend).DisabledColor = Locked;
+        var board = Button("LeaderboardButton", panel, 0, 60, typeof(LeaderboardButton));
         var credits = Art(Make("credits_scroller", null, 0, UI - 40, typeof(credits_scroller)));
-        var creditsButton = Button("CreditsButton", panel, 15, 60, typeof(CreditsButton));
+        var creditsButton = Button("CreditsButton", panel, -5, 60, typeof(CreditsButton));
         Get<CreditsButton>(creditsButton).cs = Get<credits_scroller>(credits);
-        var qr = Button("qr_code_button", panel, 20, 60, typeof(qr_code_button));
+        var qr = Button("qr_code_button", panel, -10, 60, typeof(qr_code_button));
         var qrb = Get<qr_code_button>(qr);
         qrb.Fade = Art(Make("QRFade", ui, 0, 45));
         qrb.QR = Art(Make("QR", ui, 0, 45));
@@ -235,11 +239,11 @@ public static class Scene
         Box(Art(Make("QR_code_hide", qrb.QR.transform, 0, 45, typeof(QR_code_hide))), 20, 20).GetComponent<QR_code_hide>().qr = qrb;
         qrb.Fade.SetActive(false);
         qrb.QR.SetActive(false);
-        var debugLog = Box(Make("DebugLogButton", panel, 25, 60, typeof(DebugLogButton)), 4, 4);
-        var ads = Button("AdsButton", panel, 30, 60, typeof(AdsButton));
+        var debugLog = Box(Make("DebugLogButton", panel, -15, 60, typeof(DebugLogButton)), 4, 4);
+        var ads = Button("AdsButton", panel, -20, 60, typeof(AdsButton));
         gm.AdsButton = ads;
         menu.Buttons = new[] { sound, tilt, pad, fbLogin, fbLogout, friend, board, creditsButton, qr, debugLog, ads };
-        var cursor = Art(Make("ui_control", ui, -20, 60, typeof(AudioSource), typeof(Animator), typeof(ui_control)));
+        var cursor = Art(Make("ui_control", ui, 30, 60, typeof(AudioSource), typeof(Animator), typeof(ui_control)));
         menu.button_ui = Get<ui_control>(cursor);
 
         // Social network.

@@ -41,6 +41,7 @@ public class OptionsTests
         var dir = Saved.Returning();
         var output = Play.RunIn(dir, "click SoundButton", "tap 960", "wait 1", "inspect SoundButton", "inspect bagDropSound", "key Escape");
         Assert.Contains("paused=True", output);
+        Assert.Contains("colors32=[RGBA(60, 60, 60, 255)", output);
         Assert.Equal(0, Saved.Number(output, "plays"));
         Assert.Contains("Sound\tFalse", Saved.Prefs(dir));
         output = Play.RunIn(dir, "click RestartButton", "wait 0.1", "inspect SoundButton", "click SoundButton", "inspect SoundButton");
@@ -57,6 +58,7 @@ public class OptionsTests
         Assert.Contains("Accelerometer\tFalse", Saved.Prefs(dir));
         output = Play.RunIn(Saved.Returning(), "device accelerometer off", "click AccelerometerButton", "inspect AccelerometerButton", "tap 960", "wait 5", "tilt 1", "wait 0.3", "inspect bag(Clone)0");
         Assert.Contains("triggers={DisabledReact: 1}", output);
+        Assert.Contains("colors32=[RGBA(60, 60, 60, 90)", output);
         Assert.True(Saved.Number(output, "velocity") < 0);
     }
 
@@ -75,7 +77,7 @@ public class OptionsTests
     {
         var output = Play.RunIn(Saved.Returning(), "click OptionsButton", "wait 1", "key LeftArrow", "key LeftArrow", "inspect ui_control",
             "key RightArrow", "key Return", "inspect AccelerometerButton");
-        Assert.Contains("ui_control: active at (-5.0, -960.0, 0.0)", output);
+        Assert.Contains("ui_control: active at (15.0, -960.0, 0.0)", output);
         Assert.Contains("triggers={ButtonPressed: 1}", output);
     }
 
