@@ -23,7 +23,7 @@ namespace Facebook.Unity
         bool Cancelled { get; }
         IDictionary<string, object> ResultDictionary { get; }
     }
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+    public interface ILoginResult : IResult { }
     public interface IGraphResult : IResult { Texture2D Texture { get; } }
     public interface IAppInviteResult : IResult { }
     public interface IAppRequestResult : IResult { }
@@ -35,7 +35,6 @@ namespace Facebook.Unity
         public string RawResult { get; set; }
         public bool Cancelled { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; }
-        public AccessToken AccessToken { get; set; }
         public Texture2D Texture { get; set; }
         public static Result Of(Dictionary<string, object> data) => new Result { ResultDictionary = data, RawResult = JsonSerializer.Serialize(data) };
     }
@@ -95,7 +94,7 @@ namespace Facebook.Unity
                     if (token != null && token.UserId == GraphServer.SigninId) granted = token.Permissions.ToList();
                     granted.AddRange(asked.Where(p => !granted.Contains(p)));
                     GraphServer.users[GraphServer.SigninId] = GraphServer.SigninName;
-                    AccessToken.CurrentAccessToken = result.AccessToken = new AccessToken(GraphServer.SigninId, granted);
+                    AccessToken.CurrentAccessToken = new AccessToken(GraphServer.SigninId, granted);
                     result.RawResult = JsonSerializer.Serialize(new { user_id = GraphServer.SigninId, permissions = string.Join(",", granted) });
                 }
                 callback?.Invoke(result);

@@ -207,8 +207,7 @@ namespace UnityEngine
     public static class GUILayout
     {
         static string lastLabel = "";
-        static float space;
-        public static void Space(float pixels) => space += pixels;
+        public static void Space(float pixels) { }
         public static void Label(string text)
         {
             lastLabel = text;
