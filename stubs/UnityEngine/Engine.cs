@@ -120,7 +120,11 @@ namespace UnityEngine
         public static void Later(Action act) => later.Add((act, Time.frameCount + 12));
 
         /// <summary>The host's pause and resume: OnApplicationPause to every script.</summary>
-        public static void Pause(bool pause) => Each(mb => Send(mb, "OnApplicationPause", paused = pause));
+        public static void Pause(bool pause)
+        {
+            paused = pause;
+            Each(mb => Send(mb, "OnApplicationPause", pause));
+        }
 
         public static GameObject Find(string name) => objects.FirstOrDefault(g => g && g.name == name);
 
