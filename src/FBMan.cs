@@ -43,8 +43,7 @@ public class FBMan : MonoBehaviour
 
     void Awake()
     {
-        // Without Internet, init is skipped, and the later calls here run against an uninitialized
-        // SDK.
+        // Without Internet, init is skipped here, and Login runs it once the connection is back.
         if (!FB.IsInitialized && Global.bInternet)
         {
             FB.Init(InitCallback, OnHideUnity);
@@ -55,6 +54,12 @@ public class FBMan : MonoBehaviour
     {
         if (Global.bInternet)
         {
+            if (!FB.IsInitialized)
+            {
+                // Init was skipped at a start without Internet. It runs now, and the login follows it.
+                FB.Init(() => { InitCallback(); Login(); }, OnHideUnity);
+                return;
+            }
             // The lock makes restart and exit wait for the login result. LoginCallback releases it
             // on cancel, error or success.
             Global.bLockedRestartOrExit = true;

@@ -29,10 +29,13 @@ public class SocialTests
         Assert.Contains("log: Login cancelled", output);
         Assert.Contains("MeshRenderer: enabled=True", output);
 
-        output = Play.Run("net off", "signin 1001 Ana", "wait 1", "show", "click FacebookButton", "send FBMan Login", "wait 1", "show", "inspect FacebookButton");
-        Assert.DoesNotContain("app event: fb_mobile_activate_app", output);
-        Assert.Contains("triggers={DisabledButtonPressed: 1}", output);
-        Assert.Contains("log: No Internet connection. Please check it and try again", output);
+        output = Play.Run("net off", "signin 1001 Ana", "wait 1", "show", "click FacebookButton", "send FBMan Login", "wait 1", "show", "inspect FacebookButton",
+            "net on", "wait 1", "click FacebookButton", "wait 1", "show");
+        var offline = output.Split("> net on")[0];
+        Assert.DoesNotContain("app event: fb_mobile_activate_app", offline);
+        Assert.Contains("triggers={DisabledButtonPressed: 1}", offline);
+        Assert.Contains("log: No Internet connection. Please check it and try again", offline);
+        Assert.Contains("log: Current permissions list: public_profile,user_friends", output.Split("> net on")[1]);
     }
 
     [Fact]

@@ -81,6 +81,7 @@ namespace Facebook.Unity
         /// <summary>The login dialog signs in the user the host set, granting what was asked, or is cancelled.</summary>
         static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
+            if (!IsInitialized) throw new InvalidOperationException("The SDK is not initialized: call FB.Init first.");
             var asked = permissions.ToList();
             Engine.Later(() =>
             {
