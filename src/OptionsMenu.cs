@@ -41,18 +41,21 @@ public class OptionsMenu : MonoBehaviour
 
     /// <summary>
     /// The state flips and the slide starts only when the requested state differs, so calls that
-    /// change nothing are ignored.
+    /// change nothing are ignored. A slide still running the other way is stopped first, and the
+    /// new one starts from where the panel is.
     /// </summary>
     public void ForceMenuState(bool Visible)
     {
         if (Visible && !bActive)
         {
             bActive = true;  // visible now
+            StopCoroutine("SwapPanel");
             StartCoroutine("SwapPanel", Visible);
         }
         else if (!Visible && bActive)
         {
             bActive = false;  // hidden now
+            StopCoroutine("SwapPanel");
             StartCoroutine("SwapPanel", Visible);
         }
     }

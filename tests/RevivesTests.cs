@@ -43,6 +43,10 @@ public class RevivesTests
         output = Play.RunIn(Saved.Returning("Revives\t0"), "net off", "wait 1", "click AddRevives", "wait 1", "show", "inspect AddRevives");
         Assert.Contains("triggers={DisabledButtonPressed: 1}", output);
         Assert.Equal("0", Play.Last(output, "revives"));
+        output = Play.RunIn(Saved.Returning("Revives\t0"), "wait 1", "click OptionsButton", "wait 1", "click OptionsButton", "wait 0.1", "click AddRevives", "wait 3",
+            "show", "inspect OptionsMenu");
+        Assert.Contains("state: menu; options open", output);
+        Assert.Contains("visibility=1 lerping=False", output);
     }
 
     [Fact]
