@@ -43,6 +43,7 @@ public class Tutorial : MonoBehaviour {
 		bActive = false;
 		fade.SetActive(false);
 		Time.fixedDeltaTime = 1f / 60f;
+		StopCoroutine("SuspendTime");
 		_GM.instance.fTimeSpeed = _GM.instance.fStoredTimeScale;
 	}
 	

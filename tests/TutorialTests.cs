@@ -78,6 +78,9 @@ public class TutorialTests
         Assert.Equal("lost", Play.Last(output, "state"));
         Assert.Equal(1f, TimeSpeed(output, 1));
         Assert.Contains("bActive=False currentStep=0", output);
+        output = Play.RunIn(Steps(), "tap 960", "wait 5", "inspect _GM", "send Tutorial PauseTutorial", "wait 1", "inspect _GM");
+        Assert.True(TimeSpeed(output, 1) < 1f);
+        Assert.Equal(1f, TimeSpeed(output, 2));
     }
 
     [Fact]
