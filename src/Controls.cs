@@ -267,13 +267,14 @@ public class Controls : MonoBehaviour
     }
 
 	/// <summary>
-	/// Also reached from the Escape key. The quit then waits for the score lock or the timeout.
+	/// Also reached from the Escape key. The quit then waits for the score lock or the timeout. The
+	/// sync comes first, as for a restart, so that the lock it sets is in place for WaitForQuit.
 	/// </summary>
 	public void ExitApp()
 	{
         _GM.instance.LogText.text += " ============== EXITING =============== \n";
-		StartCoroutine( "WaitForQuit" );
 		_GM.instance.SyncHighscore();
+		StartCoroutine( "WaitForQuit" );
 	}
 
 }

@@ -80,8 +80,8 @@ public class FBUserpicInstance : MonoBehaviour
         meshRenderer = GetComponent<MeshRenderer>();
         fileName = string.Empty;
         uManager = _GM.instance.UserpicManager;
-        // This placeholder texture is what LoadImage writes into, and LoadImage resizes it to the
-        // file's real size.
+        // LoadImage resizes a placeholder texture to the file's real size. Each file read gets a
+        // new one, so a texture shared through the cache is never written over.
         myTexture = new Texture2D(128, 128);
         myTexture.filterMode = FilterMode.Point;
     }
@@ -133,6 +133,8 @@ public class FBUserpicInstance : MonoBehaviour
             print("File " + fileName + " exists! Reading data...");
 
                 byte[] data = File.ReadAllBytes(fileName);
+                myTexture = new Texture2D(128, 128);
+                myTexture.filterMode = FilterMode.Point;
                 if (myTexture.LoadImage(data))
                 {
                     print(" SUCCESS!");
@@ -180,7 +182,8 @@ public class FBUserpicInstance : MonoBehaviour
             // Asks the Graph API for a square picture of UPIC_SIZE x UPIC_SIZE, 128 x 128 by
             // default.
             string pictureRequest = "/" + iD + "/picture?type=square&width=" + imageSize + "&height=" + imageSize;
-            FB.API(pictureRequest, HttpMethod.GET, PictureCallback);
+            string requestedID = iD;
+            FB.API(pictureRequest, HttpMethod.GET, result => PictureCallback(result, requestedID));
         }
     }
 
@@ -190,11 +193,9 @@ public class FBUserpicInstance : MonoBehaviour
         // 0.7056.
         float scale = Mathf.Pow(uManager.fUpicNonLeaderScale, order);
         transform.localScale = new Vector3(scale, scale, 1f);
-        // The "1 / order" is integer division, so the exponent is 1 for order 1 and 0 for larger
-        // orders: with the defaults, order 1 gives 1.7 + 1*(0.6 - 0.9) = 1.4 and order 3 gives 1.7
-        // + 3*(0.6 - 1) = 0.5. Order 0 would divide by zero, which is why only order > 0 calls
-        // this.
-        ActivePos.x = PassivePos.x + uManager.fUpicInitialOffset + (order * (uManager.fUpicNonLeaderOffset - Mathf.Pow(uManager.fUpicNonLinearity, (float)(1 / order))));
+        // The exponent is 1 / order: with the defaults, order 1 gives 1.7 + 1*(0.6 - 0.9) = 1.4
+        // and order 3 gives 1.7 + 3*(0.6 - 0.9655) = 0.6. Only order > 0 calls this.
+        ActivePos.x = PassivePos.x + uManager.fUpicInitialOffset + (order * (uManager.fUpicNonLeaderOffset - Mathf.Pow(uManager.fUpicNonLinearity, 1f / order)));
     }
 
     private void Update()
@@ -306,26 +307,28 @@ public class FBUserpicInstance : MonoBehaviour
         return Global.iDaysSinceLastUserpicUpdated > cacheUpdateInterval;
     }
 
-    void PictureCallback(IGraphResult result)
+    void PictureCallback(IGraphResult result, string requestedID)
     {
         if (string.IsNullOrEmpty(result.Error))
         {
-            // The texture from the SDK takes the place of the preallocated one, and it is what
-            // gets cached and shared with the clone.
-            myTexture = result.Texture;
-            myTexture.filterMode = FilterMode.Point;
-            byte[] bytes = myTexture.EncodeToPNG();
-            File.WriteAllBytes(fileName, bytes);
+            // The texture from the SDK is stored and cached under the ID that was asked for. It
+            // takes the place of the preallocated one only if this slot still holds that ID.
+            Texture2D texture = result.Texture;
+            texture.filterMode = FilterMode.Point;
+            byte[] bytes = texture.EncodeToPNG();
+            File.WriteAllBytes(Path.Combine(Application.persistentDataPath, requestedID + ".png"), bytes);
 
             // update the last userpic update time if it's stored
 
             PlayerPrefs.SetString("LastUserpicUpdate", System.DateTime.Now.ToString());
             PlayerPrefs.Save();
 
-            bUserpicReadSuccessful = true;
-            // Add throws if another path has already cached this ID, and the queue cleanup below
-            // would then not run.
-            Global.UserpicCache.Add(iD, myTexture);       // and store it in the cache!
+            if (requestedID == iD)
+            {
+                myTexture = texture;
+                bUserpicReadSuccessful = true;
+            }
+            Global.UserpicCache.Add(requestedID, texture);       // and store it in the cache!
 
             if (Clone != null)
             {
@@ -336,7 +339,7 @@ public class FBUserpicInstance : MonoBehaviour
         else
         {
             print("Error retrieving user picture: " + result.Error);
-            _GM.instance.LogText.text += " *** Userpic " + iD + " Reading ERROR: " + result.Error + "\n";
+            _GM.instance.LogText.text += " *** Userpic " + requestedID + " Reading ERROR: " + result.Error + "\n";
             bUserpicReadSuccessful = false;
         }
 
@@ -344,7 +347,7 @@ public class FBUserpicInstance : MonoBehaviour
         // counter stays balanced. After an error, waiters keep polling a cache that never gets the
         // ID.
         bReadingFromFB = false;
-        Global.PictureReadingQueue.Remove(iD);
+        Global.PictureReadingQueue.Remove(requestedID);
         Global.iUserpicReadingCount--;
         UpdateUserpic();
     }

@@ -25,10 +25,12 @@ public class venzel_scale : MonoBehaviour {
 
     IEnumerator UpdateDecor()
     {
-        // Starting positions are captured each time the component is enabled and every offset is
-        // measured from them.
+        // Starting positions are captured each time the component is enabled, less the offset
+        // already applied, and every offset is measured from them.
         Vector3 posR = DecorR.position;
         Vector3 posL = DecorL.position;
+        posR.x -= scaleRatio * oldTextWidth;
+        posL.x += scaleRatio * oldTextWidth;
         while (true)
         {
             // Character count minus one, so a one-character label leaves decorations at their
