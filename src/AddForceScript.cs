@@ -89,6 +89,7 @@ public class AddForceScript : MonoBehaviour
         {
             fCurrentDistance = Mathf.Abs(hit.point.y - transform.position.y);
         }
+        else fCurrentDistance = fDistanceToSurface;     // no ground in reach: hold the height
 
         // Vertical speed that closes the height gap in one step, e.g. ground 3 below, target 4,
         // deltaTime 0.02 gives 50 up, moving 1 unit.

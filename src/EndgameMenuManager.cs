@@ -43,11 +43,11 @@ public class EndgameMenuManager : MonoBehaviour {
 		}
 
 		if (Global.iScore > Global.iFBHighScore)
+		{
+			Wreath.GetComponentInChildren<Animator>().enabled = true;
 			if (Global.bSoundActive)
-			{
-				Wreath.GetComponentInChildren<Animator>().enabled = true;
 				NewLeaderSound.Play();
-			}
+		}
 
 		switch (iMaxStars) {
 		case 1:

@@ -11,8 +11,8 @@ public class GhostBagDissolve : MonoBehaviour
         // second.
         Destroy(gameObject, 2);
         t = Time.time;
-        // This edits the shared material, so all objects using it dissolve together.
-        m = transform.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial;
+        // This edits the renderer's own copy of the material, so each ghost dissolves on its own.
+        m = transform.GetComponentInChildren<SkinnedMeshRenderer>().material;
     }
 
     // Update is called once per frame

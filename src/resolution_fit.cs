@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Squeezes this object's local X position by how far the screen differs from a 16:9 portrait
-/// shape, and publishes that factor in Global.ui_ratio.
+/// Squeezes this object's local X position by how far the screen differs from a 16:9 landscape
+/// shape (_GM turns the screen to landscape), and publishes that factor in Global.ui_ratio.
 /// </summary>
 public class resolution_fit : MonoBehaviour {
     const float baseRatio = 0.5625f;
@@ -14,8 +14,8 @@ public class resolution_fit : MonoBehaviour {
     void Awake () {
         float screenRatio = (float)Screen.height / (float)Screen.width;
         print(name + " Screen Ratio: " + screenRatio);
-        // Inverting the relative ratio gives the X factor: a 1080x2340 screen has ratio 2.1667,
-        // divided by 0.5625 is 3.852, so X is multiplied by about 0.26.
+        // Inverting the relative ratio gives the X factor: a 2340x1080 screen has ratio 0.4615,
+        // divided by 0.5625 is 0.8205, so X is multiplied by about 1.22.
         screenRatio /= baseRatio;
         screenRatio = 1 / screenRatio;
         print("Final Ratio: " + screenRatio);
