@@ -71,7 +71,7 @@ public class AddForceScript : MonoBehaviour
         Quaternion initRotation = transform.rotation;
         while(currentFrame <= FramesToRotate)
         {
-            float ratio = (float) currentFrame / (float)FramesToRotate;
+            float ratio = (float) currentFrame / FramesToRotate;
             transform.rotation = Quaternion.Lerp(initRotation, targetRotation, ratio);
 
             currentFrame++;

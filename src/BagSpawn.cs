@@ -10,7 +10,7 @@ public class BagSpawn : MonoBehaviour {
 		for (int i = 0; i < _GM.instance.iBagCount; i++) {
 			// Bags stack 3.7 units apart starting 2.5 up, at 2.5, 6.2 and 9.9, with z stepping
 			// 0.01 so no two share a depth.
-			_GM.instance.bagsGO [i] = (GameObject)Instantiate (bag, transform.position + new Vector3 (-2.7f, 3.7f * i + 2.5f, 0.01f * i) , Quaternion.identity);
+			_GM.instance.bagsGO [i] = Instantiate (bag, transform.position + new Vector3 (-2.7f, 3.7f * i + 2.5f, 0.01f * i) , Quaternion.identity);
 			_GM.instance.bagsGO [i].name = _GM.instance.bagsGO [i].name + i.ToString ();
 
 

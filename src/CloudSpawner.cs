@@ -36,7 +36,7 @@ public class CloudSpawner : MonoBehaviour
 		pos.y = Random.Range(yMin, yMax);
 		pos.z -= scale * 2;
 
-		var cloud = Instantiate(cloudPrefab, pos, Quaternion.identity) as GameObject;
+		var cloud = Instantiate(cloudPrefab, pos, Quaternion.identity);
 
 		var script = cloud.gameObject.GetComponent<ParallaxShift>();
 		script.parallaxRatio -= scale / 4;

@@ -181,7 +181,7 @@ public class Controls : MonoBehaviour
 
             // This is the tap position relative to the screen centre, in the range -0.5..0.5. For
             // example, width 1080 and x = 810 give (810 - 540) / 1080 = 0.25.
-            float tapValue = ((float)Input.mousePosition.x - localTouch) / Screen.width;
+            float tapValue = (Input.mousePosition.x - localTouch) / Screen.width;
             
             // give sound some it's variability
             if (Global.bSoundActive)

@@ -107,7 +107,7 @@ public class Global
                                         else
                                         {
                                             // Level over scale as a percent: 45 of 50 gives 90.
-                                            Global.fBatteryLevel = ((float)level / (float)scale) * 100.0f;
+                                            Global.fBatteryLevel = ((float)level / scale) * 100.0f;
                                             return;
                                         }
                                     }

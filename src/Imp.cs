@@ -60,7 +60,7 @@ public class Imp : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        base.StartCoroutine("JoystickScan");
+        StartCoroutine("JoystickScan");
         TVRemoteDetected = false;
         UserInteracted = false;
         UpInversed = false;

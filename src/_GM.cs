@@ -179,7 +179,7 @@ public class _GM : MonoBehaviour {
 				// A cycle counts as stable only when the average is 50 or more. After 6 stable
 				// cycles the detection stops.
 				stableFPScycles++;
-				int avgFPS = (int)(accumulatedFPS / frameCount);
+				int avgFPS = accumulatedFPS / frameCount;
 				if(avgFPS < 50) {
 					stableFPScycles--;
 					tmpLOD -= 1;

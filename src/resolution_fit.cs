@@ -12,7 +12,7 @@ public class resolution_fit : MonoBehaviour {
 
     // Use this for initialization
     void Awake () {
-        float screenRatio = (float)Screen.height / (float)Screen.width;
+        float screenRatio = (float)Screen.height / Screen.width;
         print(name + " Screen Ratio: " + screenRatio);
         // Inverting the relative ratio gives the X factor: a 2340x1080 screen has ratio 0.4615,
         // divided by 0.5625 is 0.8205, so X is multiplied by about 1.22.
