@@ -81,9 +81,7 @@ public class AddForceScript : MonoBehaviour
 	
 	void FixedUpdate () 
 	{
-        LayerMask layers = (LayerMask)256;
-
-        RaycastHit2D hit = Physics2D.Raycast(transform.position, -Vector2.up, 20f, layers);
+        RaycastHit2D hit = Physics2D.Raycast(transform.position, -Vector2.up, 20f, Global.lMask);
 
         if(hit.collider != null)
         {

@@ -292,9 +292,8 @@ public class FBUserpicInstance : MonoBehaviour
             tmpText.color = tmpCol;
             yield return null;
         }
-        var tmpFloat = toActive ? 1 : 0;
-        meshRenderer.material.SetFloat("_Alpha", tmpFloat);
-        tmpCol.a = tmpFloat;
+        meshRenderer.material.SetFloat("_Alpha", targetAlpha);
+        tmpCol.a = targetAlpha;
         tmpText.color = tmpCol;
         // Easing only comes within minLerpDist of the target, so the final values are forced here.
         transform.position = targetPos;                 // make sure that our final position is EXACTLY the target's!

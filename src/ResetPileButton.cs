@@ -13,13 +13,11 @@ public class ResetPileButton : MonoBehaviour
 
     void Start()
     {
-        bool isAssigned = true;
-
         sfx = GetComponent<AudioSource>();
         mesh = GetComponent<MeshRenderer>();
         col = GetComponent<BoxCollider2D>();
         // The check runs once at Start, and the coroutine below uses mesh and col every frame.
-        if (mesh && !(col == isAssigned))     // must be an object with required prerequisites
+        if (mesh && !col)     // must be an object with required prerequisites
             Debug.LogError("REVIVE BUTTON MUST HAVE MESH AND COLLIDER2D COMPONENTS!");
 
         StartCoroutine("ListenTheIcon");
