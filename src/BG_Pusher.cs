@@ -39,15 +39,15 @@ public class BG_Pusher : MonoBehaviour
 		if (gameObject.layer == 8)
 		{ //8 = Bounds Layer; only through bounds collider, everything else is static
 			var pos = _GM.instance.RecordSign.transform.position.x;
-			var f = gameObject.GetComponent<PolygonCollider2D>();
+			var col = gameObject.GetComponent<PolygonCollider2D>();
 			// The sign's x must lie strictly inside the collider bounds.
-			if (pos > f.bounds.min.x & pos < f.bounds.max.x)
+			if (pos > col.bounds.min.x & pos < col.bounds.max.x)
 			{
 				_GM.instance.LandRecordSign();
 			}
 
 			pos = _GM.instance.mileSign.transform.position.x;
-			if (pos > f.bounds.min.x & pos < f.bounds.max.x)
+			if (pos > col.bounds.min.x & pos < col.bounds.max.x)
 			{
 				_GM.instance.mileSign.GetComponent<MileSignMover>().LandMileSign();
 			}

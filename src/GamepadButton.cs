@@ -36,7 +36,7 @@ public class GamepadButton : MonoBehaviour
         mesh = GetComponent<MeshFilter>().mesh;
         disabledSound = GetComponent<AudioSource>();
 
-        var i = mesh.vertices.Length;
+        var vertexCount = mesh.vertices.Length;
         // The mesh's own vertex colours serve as the active look, and they must exist for each
         // vertex.
         vcActive = mesh.colors32;
@@ -46,9 +46,9 @@ public class GamepadButton : MonoBehaviour
             Debug.LogError("MESH " + name + " HAS NO VERTEX COLORS!");
         }
 
-        vcPassive = new Color32[i];
-        vcDisabled = new Color32[i];
-        for (var j=0;j<i;j++)
+        vcPassive = new Color32[vertexCount];
+        vcDisabled = new Color32[vertexCount];
+        for (var j=0;j<vertexCount;j++)
         {
             vcPassive[j] = PassiveColor;
             vcDisabled[j] = DisabledColor;
